@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace PG.EditorExtensions
+{
+    public class EnumFlagsAttribute : PropertyAttribute
+    {
+        public EnumFlagsAttribute()
+        {
+        }
+    }
+}

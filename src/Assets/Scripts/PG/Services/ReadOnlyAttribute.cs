@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace PG.EditorExtensions
+{
+    public class ReadOnlyAttribute : PropertyAttribute
+    {
+        public ReadOnlyAttribute()
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using UIC;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Synovik.UI.UICore
+{
+    [RequireComponent(typeof(Button))]
+    public class UIPrevScreenTransition : ScreenLogicExtension
+    {
+        [SerializeField, HideInInspector] private Button _button;
+
+        public override void Init(UIScreen screen)
+        {
+            base.Init(screen);
+            _button.onClick.AddListener(Parent.Core.Back);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Synovik.Core.Character.Weapons
+{
+    public class Chainsaw : Weapon
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Synovik.Core.Character.Weapons
+{
+    public class Katana : Weapon
+    {
+        
+    }
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Synovik.Core.Props.Obstacles {
+    public class OptionalPlatform : MonoBehaviour {
+        public void SetState(bool shouldSpawn) {
+            gameObject.SetActive(shouldSpawn);
+        }
+    }
+}
