@@ -44,7 +44,7 @@ namespace Synovik.Meta.Data
                 if(equipedSkin == null)
                 {
                     equipedSkin = OwnedSkins.First(equipment => equipment.Data.HasBeenBought);
-                    equipedSkin.Equip(forceEquip: true);
+                    equipedSkin.Equip(supressEquipmentCall: true);
                 }
 
                 return equipedSkin;

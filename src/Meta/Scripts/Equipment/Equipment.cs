@@ -4,7 +4,6 @@ using Synovik.Meta.Data;
 using NaughtyAttributes;
 using Synovik.Core;
 using Synovik.Core.Character.Boosters;
-using Synovik.Core.Props.Currency;
 using PG.LanguageSystem;
 using UnityEngine;
 using UnityEngine.Events;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Synovik.Meta.Data;
 using NaughtyAttributes;
-using Synovik.Core.Props.Currency;
+using static Synovik.Core.Props.Currency;
 using PG.LanguageSystem;
 using UnityEngine;
 

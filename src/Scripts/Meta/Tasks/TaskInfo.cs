@@ -1,6 +1,6 @@
 using System;
 using NaughtyAttributes;
-using GALMEZA.LanguageSystem;
+using PG.LanguageSystem;
 using Synovik.Meta.Data;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using GALMEZA.LanguageSystem;
+using PG.LanguageSystem;
 using TMPro;
 using UnityEngine;
 

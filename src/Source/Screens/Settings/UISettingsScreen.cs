@@ -1,5 +1,5 @@
 using Synovik.Meta.Data;
-using GALMEZA.LanguageSystem;
+using PG.LanguageSystem;
 using TMPro;
 using UIC;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Synovik.Core;
 using Synovik.Meta.Data;
-using Synovik.Meta.Rewards;
 using Synovik.Meta.Tasks;
 using Synovik.Meta.Tasks.DayTasks;
 using UIC;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using Assets.Scripts.PG.Services;
 using Synovik.Meta.Data;
 using Synovik.Meta.Tasks.Achievements;
-using Synovik.Sounds.Game;
 using UIC;
 using UnityEngine;
 

@@ -19,7 +19,7 @@ namespace UILogic.Events
 
         [SerializeField] private Sprite _skin;
         
-        [SerializeField] private GALMEZA.LanguageSystem.LanguageData _completedText;
+        [SerializeField] private PG.LanguageSystem.LanguageData _completedText;
 
         public Sprite Gold => _gold;
 

@@ -27,7 +27,7 @@ namespace UILogic.FreeReward
         [SerializeField]
         private TextMeshProUGUI _timerText;
 
-        [SerializeField] private GALMEZA.LanguageSystem.LanguageData _translations;
+        [SerializeField] private PG.LanguageSystem.LanguageData _translations;
 
         [Header("Events")]
         [SerializeField]

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GALMEZA.Logger;
+using PG.Logger;
 using Synovik.Core.Character.Boosters;
 using Synovik.Meta.Equipment;
 using Synovik.Meta.Tasks.Achievements;
 using Synovik.Meta.Tasks.DayTasks;
-using Log = GALMEZA.Logger.Log;
+using Log = PG.Logger.Log;
 
 namespace Synovik.Meta
 {

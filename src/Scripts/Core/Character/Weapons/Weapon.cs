@@ -1,11 +1,9 @@
 using System;
 using Synovik.Core.Camera;
 using Synovik.Meta.Equipment;
-using PG.OperationsPool;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
-using VelveVia;
 
 namespace Synovik.Core.Character.Weapons
 {

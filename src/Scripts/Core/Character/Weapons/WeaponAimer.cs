@@ -3,7 +3,6 @@ using System.Linq;
 using Synovik.Core.Camera;
 using Synovik.Core.Props.Enemies;
 using PG.StandardExtensions;
-using Unity.Jobs;
 using UnityEngine;
 
 namespace Synovik.Core.Character.Weapons

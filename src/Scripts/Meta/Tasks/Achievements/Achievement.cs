@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using Synovik.Meta.Data;
-using GALMEZA.StandardExtensions;
+using PG.StandardExtensions;
 
 namespace Synovik.Meta.Tasks.Achievements
 {

@@ -1,5 +1,5 @@
 using Synovik.Meta.Data;
-using GALMEZA.LanguageSystem;
+using PG.LanguageSystem;
 using UIC;
 using UnityEngine;
 using UnityEngine.UI;

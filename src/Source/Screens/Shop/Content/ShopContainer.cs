@@ -54,7 +54,7 @@ namespace UILogic
             
             _buy.interactable = _equipment.CanBuy;
 
-            if (_equipment.Type == EquipmentCurrencyType.Common)
+            if (_equipment.Type == Synovik.Core.Props.Currency.CurrencyType.Coin)
             {
                 _currency.sprite = _controller.Gold;
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI.Common;
 using UIC;
 using Synovik.Core;
 using Synovik.Meta.Data;

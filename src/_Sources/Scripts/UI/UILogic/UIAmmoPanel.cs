@@ -1,7 +1,4 @@
 using Synovik.Core;
-using Synovik.Core.Character.WeaponLogic;
-using Synovik.Core.Character.WeaponLogic.Ammunition;
-using UI.Common;
 using UIC;
 using UnityEngine;
 using UnityEngine.UI;

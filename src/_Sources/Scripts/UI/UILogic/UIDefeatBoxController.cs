@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UIC;
-using UI;
 using Synovik.Core;
 
 namespace Synovik.UI.UILogic

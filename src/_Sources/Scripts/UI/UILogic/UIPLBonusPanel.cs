@@ -1,7 +1,6 @@
 using Synovik.Core;
 using System.Collections;
 using Synovik.Core.Character.Boosters;
-using UI.Common;
 using UIC;
 using UnityEngine;
 using UnityEngine.UI;

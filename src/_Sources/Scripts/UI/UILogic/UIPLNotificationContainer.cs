@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using UI.Common;
 using UIC;
 using UnityEngine;
 using UnityEngine.UI;

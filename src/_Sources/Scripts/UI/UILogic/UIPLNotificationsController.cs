@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Synovik.Meta.Tasks.Achievements;
-using UI.Common;
 using UIC;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Common;
 using UIC;
 using Synovik.Core;
 

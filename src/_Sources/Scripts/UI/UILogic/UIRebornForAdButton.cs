@@ -1,7 +1,6 @@
 using Assets.Scripts.PG.Services.Adverb;
 using Synovik.Core.Character.Boosters;
 using Synovik.Meta.Data;
-using UI.Common;
 using UnityEngine;
 
 namespace Synovik.UI.UILogic {

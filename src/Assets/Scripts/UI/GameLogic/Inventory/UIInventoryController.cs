@@ -155,7 +155,7 @@ namespace UILogic.Inventory
 				_buy.SetActive(true);
 				_price.text = _selected.Data.Cost.ToString();
 				_button.interactable = _selected.Data.CanBuy;
-				if (_selected.Data.Type == Currency.CurrencyType.Gold)
+				if (_selected.Data.Type == Synovik.Core.Props.Currency.CurrencyType.Coin)
 				{
 					this.ActiveSwitch(_goldIcon, _diamondsIcon);
 				}

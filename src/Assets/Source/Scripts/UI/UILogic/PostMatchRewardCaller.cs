@@ -1,4 +1,4 @@
-using Synovik.Core.GameManager;
+using static Synovik.Core.GameManager;
 using Synovik.Meta.Data;
 using UIC;
 using UnityEngine;

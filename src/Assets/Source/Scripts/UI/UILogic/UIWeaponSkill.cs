@@ -1,5 +1,5 @@
 using Synovik.Core.Character.Weapons;
-using Synovik.Core.GameManager;
+using static Synovik.Core.GameManager;
 using UIC;
 using UnityEngine;
 using UnityEngine.UI;

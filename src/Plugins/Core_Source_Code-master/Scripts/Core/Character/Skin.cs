@@ -3,7 +3,6 @@ using Synovik.Audio;
 using Synovik.Meta;
 using Synovik.Meta.Equipment;
 using UnityEngine;
-using VelveVia;
 
 namespace Synovik.Core.Character
 {

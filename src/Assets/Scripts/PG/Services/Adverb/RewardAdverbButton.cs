@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Scripts.PG.Services.Adverb
+{
+    public abstract class RewardAdverbButton : MonoBehaviour
+    {
+        [SerializeField] private Button _button;
+
+        protected Button Btn => _button;
+
+        private void Start()
+        {
+            Btn.onClick.AddListener(ShowAd);
+        }
+
+        public virtual void ShowAd()
+        {
+            Advertisements.Instance.ShowRewardedVideo(GetReward);
+        }
+
+        protected virtual void GetReward(bool isShowned)
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace PG.LanguageSystem
+{
+    public enum LanguageEnum
+    {
+        English,
+        Russian
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+namespace PG.LanguageSystem
+{
+    [Serializable]
+    public class LanguageData
+    {
+        [SerializeField] private string english;
+        [SerializeField] private string russian;
+
+        public LanguageData(string english, string russian)
+        {
+            this.english = english;
+            this.russian = russian;
+        }
+
+        public string CurrentText => LanguageManager.CurrentLanguage == LanguageEnum.Russian ? russian : english;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Synovik.Meta
+{
+    public interface IHasMetaID
+    {
+        int InfoID { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Synovik.Core.World
+{
+    public enum SpawnDirection
+    {
+        Left,
+        Front,
+        Right
+    }
+}

@@ -1,0 +1,13 @@
+namespace Synovik.Core.World
+{
+    public enum TrackSpawnOptions
+    {
+        None,
+        Custom,
+        RandomWithNoObstacles,
+        Left,
+        Middle,
+        Right,
+        Random
+    }
+}

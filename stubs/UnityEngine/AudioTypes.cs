@@ -1,0 +1,55 @@
+// Stand-in for Unity's audio (AudioSource, AudioClip): no sound is made; what was asked is recorded so it can be read back.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        [SerializeField] private float m_Length;
+
+        public float length => m_Length;
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
+        }
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        [SerializeField] private AudioClip m_Clip;
+        [SerializeField] private float m_Volume = 1f;
+        [SerializeField] private float m_Pitch = 1f;
+        [SerializeField] private bool m_Loop;
+        [SerializeField] private bool m_Mute;
+        [NonSerialized] private List<AudioClip> _played;
+        [NonSerialized] private bool _isPlaying;
+
+        public AudioClip clip { get => m_Clip; set => m_Clip = value; }
+        public float volume { get => m_Volume; set => m_Volume = Math.Clamp(value, 0f, 1f); }
+        public float pitch { get => m_Pitch; set => m_Pitch = value; }
+        public bool loop { get => m_Loop; set => m_Loop = value; }
+        public bool mute { get => m_Mute; set => m_Mute = value; }
+        public bool isPlaying => _isPlaying;
+        public IReadOnlyList<AudioClip> PlayedClips => _played ?? (IReadOnlyList<AudioClip>)Array.Empty<AudioClip>();
+
+        public void Play()
+        {
+            if (m_Clip == null) return;
+            (_played ??= new List<AudioClip>()).Add(m_Clip);
+            _isPlaying = true;
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+            if (clip == null) return;
+            (_played ??= new List<AudioClip>()).Add(clip);
+            _isPlaying = true;
+        }
+
+        public void Stop() => _isPlaying = false;
+
+        public void Pause() => _isPlaying = false;
+    }
+}
