@@ -44,8 +44,17 @@ namespace Example
                 .Set("coinDistance", 2f).Set("coinRotateSpeed", 90f);
             BuildRunner(root);
             BuildUI(root);
+            BuildRunExtras(root);
+            BuildMetaScreens(UI.gameObject);
+            BuildSettingsScreens(UI.gameObject);
+            UI.Set("_screens", Screens.ToArray()).Set("_defaultScreen", MainScreen).Set("_groupElements", GroupElements.ToArray());
             root.SetActive(true);
         }
+
+        /// Scene parts of the boosters, weapons, tutorial and turns; of the meta-game's screens; of settings and panels.
+        static partial void BuildRunExtras(GameObject root);
+        static partial void BuildMetaScreens(GameObject ui);
+        static partial void BuildSettingsScreens(GameObject ui);
 
         private static void BuildRunner(GameObject root)
         {
@@ -102,13 +111,21 @@ namespace Example
         {
             var ui = Go("UI", root);
             UI = ui.AddComponent<UICore>();
+            Screens.Clear();
+            GroupElements.Clear();
             MainScreen = Screen(ui, "Main");
             TutorialScreen = Screen(ui, "Tutorial");
             PlayScreen = Screen(ui, "PlayMode");
             PauseScreen = Screen(ui, "Pause");
             DefeatScreen = Screen(ui, "Defeat");
-            RewardScreen = Screen(ui, "Reward");
-            HighScoreScreen = Screen(ui, "HighScore");
+            // The run's results show over the main screen, in a core of their own that the run's screens do not reset.
+            var rewardsUI = Go("RewardsUI", root);
+            RewardsUI = rewardsUI.AddComponent<UICore>();
+            var rewardScreens = new List<UIScreen> { Screen(rewardsUI, "None", new List<UIScreen>()) };
+            RewardScreen = Screen(rewardsUI, "Reward", rewardScreens);
+            HighScoreScreen = Screen(rewardsUI, "HighScore", rewardScreens);
+            RewardsUI.Set("_screens", rewardScreens.ToArray()).Set("_defaultScreen", rewardScreens[0])
+                .Set("_groupElements", new ScreenGroupElement[0]);
 
             StartButton = Widget<Button>(MainScreen, "Start");
             var starter = MainScreen.gameObject.AddComponent<UIGameStarter>().Set("_startButton", StartButton)
@@ -166,21 +183,34 @@ namespace Example
             Extensions(DefeatScreen, defeat);
             Extensions(RewardScreen, indicator);
             Extensions(HighScoreScreen, highScore);
-            UI.Set("_screens", new[] { MainScreen, TutorialScreen, PlayScreen, PauseScreen, DefeatScreen, RewardScreen, HighScoreScreen })
-                .Set("_defaultScreen", MainScreen).Set("_groupElements", new ScreenGroupElement[0]);
         }
 
-        private static UIScreen Screen(GameObject ui, string name)
+        public static readonly List<UIScreen> Screens = new List<UIScreen>();
+        public static readonly List<ScreenGroupElement> GroupElements = new List<ScreenGroupElement>();
+
+        /// A screen of the UICore, inactive until shown; its id is its place in Screens.
+        public static T Screen<T>(GameObject ui, string name, List<UIScreen> screens = null) where T : UIScreen
         {
             var go = Go(name, ui);
             go.SetActive(false);
-            return go.AddComponent<UIScreen>().Set("_extensions", new ScreenLogicExtension[0]);
+            var screen = go.AddComponent<T>();
+            if (screen is ScreenGroupElement element) GroupElements.Add(element);
+            else (screens ?? Screens).Add(screen);
+            return screen;
         }
+
+        public static UIScreen Screen(GameObject ui, string name, List<UIScreen> screens = null) => Screen<UIScreen>(ui, name, screens);
 
         public static T Widget<T>(Component parent, string name) where T : Component => Go(name, parent.gameObject).AddComponent<T>();
 
-        public static void Extensions(UIScreen screen, params ScreenLogicExtension[] extensions) =>
-            screen.Set("_extensions", extensions);
+        /// Adds extensions to those the screen already has.
+        public static void Extensions(UIScreen screen, params ScreenLogicExtension[] extensions)
+        {
+            var all = new List<ScreenLogicExtension>((ScreenLogicExtension[])typeof(UIScreen)
+                .GetField("_extensions", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(screen));
+            all.AddRange(extensions);
+            screen.Set("_extensions", all.ToArray());
+        }
 
         private static RewardIndicatorEntry Entry(TextMeshProUGUI text) =>
             new RewardIndicatorEntry().Set("Text", text).Set("Go", text.gameObject);

@@ -54,7 +54,8 @@ namespace Example
         {
             var player = ManagerSingleton<PlayerDataManager>.Instance;
             var stats = GameManager.GameStatistics;
-            Console.WriteLine($"[{what}] screen: {GameScenes.UI.CurrentScreen.name}, score: {stats?.Score}, " +
+            Console.WriteLine($"[{what}] screen: {GameScenes.UI.CurrentScreen.name}/{GameScenes.RewardsUI.CurrentScreen.name}, " +
+                              $"track: {GameManager.PlayerCharacter?.CurrentTrack}, score: {stats?.Score}, " +
                               $"coins: {stats?.CoinsPicked}, lives: {GameManager.PlayerCharacter?.NumberOfLives}, gold: {player.Gold}");
         }
     }
