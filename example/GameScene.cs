@@ -47,14 +47,17 @@ namespace Example
             BuildRunExtras(root);
             BuildMetaScreens(UI.gameObject);
             BuildSettingsScreens(UI.gameObject);
+            BuildRewardScreens(UI.gameObject);
             UI.Set("_screens", Screens.ToArray()).Set("_defaultScreen", MainScreen).Set("_groupElements", GroupElements.ToArray());
             root.SetActive(true);
         }
 
-        /// Scene parts of the boosters, weapons, tutorial and turns; of the meta-game's screens; of settings and panels.
+        /// Scene parts of the boosters, weapons, tutorial and turns; of the shop's screens; of settings and panels; of the
+        /// reward screens (free rewards, wheel, chests, tasks, achievements, events).
         static partial void BuildRunExtras(GameObject root);
         static partial void BuildMetaScreens(GameObject ui);
         static partial void BuildSettingsScreens(GameObject ui);
+        static partial void BuildRewardScreens(GameObject ui);
 
         private static void BuildRunner(GameObject root)
         {
