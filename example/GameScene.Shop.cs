@@ -28,7 +28,7 @@ namespace Example
         public static Transform ShopItemsParent, ShopBoostersParent;
         public static List<DiamondsForGold> DiamondsForGoldDeals;
         public static List<Button> DealButtons;
-        public static PreviewManager PreviewManager;
+        public static PreviewManager Previews;
         public static Inventory SkinsInventory, WeaponsInventory;
         public static List<Reward> DailyRewardList;
         public static List<DayliRewardContainer> DailyRewardDays;
@@ -139,7 +139,7 @@ namespace Example
 
         private static void BuildInventory(GameObject ui)
         {
-            PreviewManager = Go("PreviewManager", ui.transform.parent.gameObject).AddComponent<PreviewManager>()
+            Previews = Go("PreviewManager", ui.transform.parent.gameObject).AddComponent<PreviewManager>()
                 .Set("previewCamera", Go("PreviewCamera", ui.transform.parent.gameObject, new Vector3(0, 1, -5)).AddComponent<UnityEngine.Camera>())
                 .Set("distanceToCamera", 3f).Set("heightDif", -0.5f).Set("rotateSensitivity", 10f);
             foreach (var info in Equipment)

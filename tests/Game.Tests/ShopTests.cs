@@ -32,6 +32,9 @@ namespace Game.Tests
         protected static string ChildText(Component c, string name) =>
             c.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
 
+        protected static string ChildTmp(Component c, string name) =>
+            c.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).First(t => t.name == name).text;
+
         /// The containers shown under a parent, in order.
         protected static T[] Listed<T>(Transform parent) where T : Component =>
             Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i))
@@ -103,6 +106,244 @@ namespace Game.Tests
             Assert.True(ShopBoostersPage.activeSelf);
             Assert.False(ShopItemsPage.activeSelf);
             Assert.False(ShopBoostersNav.interactable);
+            Assert.Empty(Debug.LoggedErrors);
+        }
+
+        [Fact]
+        public void J18_BoostersShop()
+        {
+            StartGame();
+            Player.Gold = 250;
+            Click(ShopButton);
+            Click(ShopBoostersNav);
+
+            var boosters = Listed<UIShopBoostersContainer>(ShopBoostersParent);
+            Assert.Equal(new[] { "Magnet", "Double coins", "Gun" }, boosters.Select(c => ChildTmp(c, "Name")));
+            Click(ChildButton(boosters[0]));
+
+            Assert.Equal(1, Player.BoosterData.BoosterCount(Magnet));
+            Assert.Equal(150, Player.Gold);
+        }
+
+        [Fact]
+        public void J19_DiamondsForGold()
+        {
+            StartGame();
+            Player.Diamonds = 30;
+            Click(ShopButton);
+            Click(ShopCurrencyNav);
+
+            Assert.True(ShopCurrencyPage.activeSelf);
+            Assert.Equal("10", ChildTmp(DealButtons[0].transform.parent, "Price"));
+            Assert.Equal("1000", ChildTmp(DealButtons[0].transform.parent, "Reward"));
+            Click(DealButtons[0]);
+
+            Assert.Equal(20, Player.Diamonds);
+            Assert.Equal(1000, Player.Gold);
+        }
+
+        [Theory]
+        [InlineData(true, 1, "Hunter")]
+        [InlineData(false, 1, "Axe")]
+        public void J20_Inventory(bool skins, int index, string item)
+        {
+            StartGame();
+            Player.Gold = 600;
+            Player.Diamonds = 25;
+            var inventory = skins ? SkinsInventory : WeaponsInventory;
+            Click(skins ? SkinsButton : WeaponsButton);
+
+            Click(ChildButton(Listed<UILogic.Inventory.UIInventoryContainer>(inventory.Items)[index], "Select"));
+            Assert.Equal(item, inventory.Header.text);
+            Assert.Equal(index, inventory.Scroll.CurrentPage);
+            var previews = Previews.GetComponentsInChildren<EquipmentPreview>();
+            Assert.Equal(item + "Preview(Clone)", Assert.Single(previews).name);
+            Assert.True(inventory.Buy.activeSelf);
+
+            Click(inventory.Action);
+            Assert.True(inventory.Equip.activeSelf);
+            Click(inventory.Action);
+            UnityHost.Run(0.2f);
+
+            var equipped = skins ? Runner.CurrentSkin.SkinData : Runner.CurrentMeleeWeapon.EquipmentData;
+            Assert.Equal(item, equipped.name);
+            Assert.Equal(skins ? 100 : 600, Player.Gold);
+            Assert.Equal(skins ? 25 : 5, Player.Diamonds);
+            Assert.Empty(Debug.LoggedErrors);
+        }
+
+        [Fact]
+        public void J21_DailyRewards()
+        {
+            StartGame();
+            PickDailyPrizes(3);
+            OpenDailyRewards();
+
+            Click(DayButton(1));
+            Click(DayButton(1));
+            Assert.Equal(100, Player.Gold);
+
+            NextDay();
+            PickDailyPrizes(3);
+            OpenDailyRewards();
+            Click(DayButton(2));
+
+            Assert.Equal(300, Player.Gold);
+            Assert.Empty(Debug.LoggedErrors);
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    public class ShopRuleTests : ShopTest
+    {
+        [Theory]
+        [InlineData("Hunter", 500, 0, true)]
+        [InlineData("Hunter", 499, 1000, false)]
+        [InlineData("Axe", 0, 20, true)]
+        [InlineData("Axe", 1000, 19, false)]
+        public void ShopItemCanBeBoughtOnlyWithEnoughOfItsCurrency(string item, int gold, int diamonds, bool canBuy)
+        {
+            StartGame();
+            Player.Gold = gold;
+            Player.Diamonds = diamonds;
+            Click(ShopButton);
+            Click(item == "Hunter" ? ShopSkinsNav : ShopWeaponsNav);
+
+            var container = Listed<ShopContainer>(ShopItemsParent).First(c => ChildText(c, "Name") == item);
+            Assert.Equal(canBuy, ChildButton(container).interactable);
+            Click(ChildButton(container));
+
+            Assert.Equal(canBuy, Player.EquipmentData.OwnedEquipment.Any(e => e.Data.name == item));
+            Assert.Equal(canBuy ? 0 : gold + diamonds, Player.Gold + Player.Diamonds);
+        }
+
+        [Fact]
+        public void ShopBoosterIsRefusedOnceTheGoldRunsShort()
+        {
+            StartGame();
+            Player.Gold = 250;
+            Click(ShopButton);
+            Click(ShopBoostersNav);
+            var boosters = Listed<UIShopBoostersContainer>(ShopBoostersParent);
+            Click(ChildButton(boosters[1]));
+
+            Assert.Equal(100, Player.Gold);
+            Assert.False(ChildButton(boosters[2]).interactable);
+            Click(ChildButton(boosters[2]));
+            Assert.Equal(0, Player.BoosterData.BoosterCount(Ammo));
+            Assert.Equal(100, Player.Gold);
+        }
+
+        [Fact]
+        public void ShopDealIsRefusedWithTooFewDiamonds()
+        {
+            StartGame();
+            Player.Diamonds = 10;
+            Click(ShopButton);
+            Click(ShopCurrencyNav);
+
+            Assert.False(DealButtons[1].interactable);
+            Click(DealButtons[1]);
+            Assert.Equal(0, Player.Gold);
+            Click(DealButtons[0]);
+            Assert.Equal((0, 1000), (Player.Diamonds, Player.Gold));
+            Assert.False(DealButtons[0].interactable);
+        }
+
+        [Fact]
+        public void ShopInventoryRefusesBuyWhenShortAndHidesThePreviewOnLeaving()
+        {
+            StartGame();
+            Player.Gold = 499;
+            Click(SkinsButton);
+            Assert.Equal("Runner", SkinsInventory.Header.text);
+            Assert.True(SkinsInventory.Equip.activeSelf);
+
+            Click(ChildButton(Listed<UILogic.Inventory.UIInventoryContainer>(SkinsInventory.Items)[1], "Select"));
+            Assert.Equal("500", SkinsInventory.Price.text);
+            Assert.False(SkinsInventory.Action.interactable);
+            Click(SkinsInventory.Action);
+            Assert.False(HunterSkin.HasBeenBought);
+
+            Click(SkinsBack);
+            Assert.Same(MainScreen, UI.CurrentScreen);
+            Assert.Empty(Previews.GetComponentsInChildren<EquipmentPreview>());
+        }
+
+        [Fact]
+        public void ShopDailyRewardWaitsForTodaysPrizes()
+        {
+            StartGame();
+            PickDailyPrizes(2);
+            OpenDailyRewards();
+            UnityHost.Run(0.2f);
+
+            Assert.Equal(new[] { true, true, false }, DailyPrizeParts.Select(p => p.activeSelf));
+            Click(DayButton(1));
+            Assert.Equal(0, Player.Gold);
+
+            PickDailyPrizes(1);
+            OpenDailyRewards();
+            Click(DayButton(1));
+            Assert.Equal(100, Player.Gold);
+        }
+
+        /// Day 1 claimed, then a new start after that many days: the day whose reward can be claimed then.
+        [Theory]
+        [InlineData(1, 2)]
+        [InlineData(2, 1)]
+        public void ShopDailyRewardDayFollowsConsecutiveStarts(int daysLater, int claimableDay)
+        {
+            StartGame();
+            PickDailyPrizes(3);
+            OpenDailyRewards();
+            Click(DayButton(1));
+
+            NextDay(daysLater);
+            PickDailyPrizes(3);
+            OpenDailyRewards();
+            foreach (var day in Enumerable.Range(1, 7).Where(d => d != claimableDay)) Click(DayButton(day));
+            Assert.Equal(100, Player.Gold);
+            Click(DayButton(claimableDay));
+            Assert.Equal(100 + 100 * claimableDay, Player.Gold);
+        }
+
+        [Fact]
+        public void ShopDailyRewardDayDoesNotAdvanceOnASecondStartTheSameDay()
+        {
+            StartGame();
+            PickDailyPrizes(3);
+            OpenDailyRewards();
+            Click(DayButton(1));
+
+            NextDay();
+            NextDay(0);
+            PickDailyPrizes(3);
+            OpenDailyRewards();
+            Click(DayButton(2));
+            Assert.Equal(300, Player.Gold);
+        }
+
+        [Fact]
+        public void ShopDailyRewardStartsOverAfterDay7()
+        {
+            StartGame();
+            for (int day = 1; day <= 7; day++)
+            {
+                if (day > 1) NextDay();
+                PickDailyPrizes(3);
+                OpenDailyRewards();
+                Click(DayButton(day));
+            }
+            Assert.Equal(2100 + 20, Player.Gold + Player.Diamonds);
+
+            NextDay();
+            PickDailyPrizes(3);
+            OpenDailyRewards();
+            Click(DayButton(1));
+            Assert.Equal(2200, Player.Gold);
             Assert.Empty(Debug.LoggedErrors);
         }
     }

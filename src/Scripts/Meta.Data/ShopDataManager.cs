@@ -32,7 +32,7 @@ namespace Synovik.Meta.Data
                 CurrentRewardDay = 0;
                 LastReceivedRewardDay = -1;
             }
-            else if (LastReceivedRewardActualDay < StatisticsDataManager.Instance.LastEntryDay)
+            else if (LastReceivedRewardActualDay < StatisticsDataManager.Instance.LastEntryDay && CurrentDailyPrizeDay < StatisticsDataManager.Instance.LastEntryDay)
             {
                 CurrentRewardDay++;
             }
@@ -49,10 +49,10 @@ namespace Synovik.Meta.Data
             LastReceivedRewardActualDay = StatisticsDataManager.Instance.LastEntryDay;
             LastReceivedRewardDay++;
 
-            if (CurrentRewardDay >= 7)
+            if (CurrentRewardDay >= 6)
             {
-                LastReceivedRewardDay = 0;
-                CurrentRewardDay = 0;
+                LastReceivedRewardDay = -1;
+                CurrentRewardDay = -1;
             }
         }
 
