@@ -134,8 +134,5 @@ namespace Example
             Extensions(SettingsScreen, settings, volume, toLanguage, settingsBack);
             Extensions(LanguageScreen, language, title, languageBack, home);
         }
-
-        private static UITransition Transition(Button button, UIScreen destination) =>
-            button.gameObject.AddComponent<UITransition>().Set("_transition", new UITransitionEntry(button).Set("_destination", destination));
     }
 }

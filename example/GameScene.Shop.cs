@@ -76,9 +76,6 @@ namespace Example
             return button;
         }
 
-        private static UITransition Transition(Button button, UIScreen destination) =>
-            button.gameObject.AddComponent<UITransition>().Set("_transition", new UITransitionEntry(button).Set("_destination", destination));
-
         private static void BuildShop()
         {
             DiamondsForGoldDeals = new List<DiamondsForGold>

@@ -204,6 +204,10 @@ namespace Example
 
         public static UIScreen Screen(GameObject ui, string name, List<UIScreen> screens = null) => Screen<UIScreen>(ui, name, screens);
 
+        /// A button that shows the destination screen.
+        public static UITransition Transition(Button button, UIScreen destination) =>
+            button.gameObject.AddComponent<UITransition>().Set("_transition", new UITransitionEntry(button).Set("_destination", destination));
+
         public static T Widget<T>(Component parent, string name) where T : Component => Go(name, parent.gameObject).AddComponent<T>();
 
         /// Adds extensions to those the screen already has.

@@ -19,7 +19,7 @@ namespace Game.Tests
             GameScenes.BuildLoader();
             UnityHost.Frame();
             Assert.True(Initializator.Instance.IsInitialized);
-            Assert.Null(GameScenes.UI);
+            Assert.True(GameScenes.UI == null);
 
             UnityHost.Run(1f);
 
