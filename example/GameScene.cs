@@ -38,9 +38,9 @@ namespace Example
                 .Set("ratingCoefficients", new RatingCoefficients().Set("zombiePrice", 10).Set("obstaclePrice", 5)
                     .Set("coinPrice", 1).Set("distancePrice", 1))
                 .Set("speedCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
-            WorldGenerator = Go("World", root).AddComponent<WorldGenerator>()
+            WorldGenerator = Go("World", root).AddComponent<WorldGenerator>().Set("maxRemovalDistance", 60)
                 .Set("startingChunk", StartChunk).Set("tutorialChunk", TutorialChunk).Set("levelLayer", (LayerMask)(1 << LevelLayer))
-                .Set("coinPrefab", CoinPrefab).Set("diamondPrefab", DiamondPrefab).Set("diamondProbability", 0.05f)
+                .Set("trackBlockerPrefab", TrackBlockerPrefab).Set("coinPrefab", CoinPrefab).Set("diamondPrefab", DiamondPrefab).Set("diamondProbability", 0.05f)
                 .Set("coinDistance", 2f).Set("coinRotateSpeed", 90f);
             BuildRunner(root);
             BuildUI(root);
@@ -120,7 +120,6 @@ namespace Example
             TutorialScreen = Screen(ui, "Tutorial");
             PlayScreen = Screen(ui, "PlayMode");
             PauseScreen = Screen(ui, "Pause");
-            DefeatScreen = Screen(ui, "Defeat");
             // The run's results show over the main screen, in a core of their own that the run's screens do not reset.
             var rewardsUI = Go("RewardsUI", root);
             RewardsUI = rewardsUI.AddComponent<UICore>();
@@ -128,6 +127,12 @@ namespace Example
             RewardScreen = Screen(rewardsUI, "Reward", rewardScreens);
             HighScoreScreen = Screen(rewardsUI, "HighScore", rewardScreens);
             RewardsUI.Set("_screens", rewardScreens.ToArray()).Set("_defaultScreen", rewardScreens[0])
+                .Set("_groupElements", new ScreenGroupElement[0]);
+            // The defeat box too shows over the play screen, in a core of its own.
+            var defeatUI = Go("DefeatUI", root);
+            var defeatScreens = new List<UIScreen> { Screen(defeatUI, "None", new List<UIScreen>()) };
+            DefeatScreen = Screen(defeatUI, "Defeat", defeatScreens);
+            defeatUI.AddComponent<UICore>().Set("_screens", defeatScreens.ToArray()).Set("_defaultScreen", defeatScreens[0])
                 .Set("_groupElements", new ScreenGroupElement[0]);
 
             StartButton = Widget<Button>(MainScreen, "Start");
@@ -154,6 +159,7 @@ namespace Example
             NextButton = Widget<Button>(RewardScreen, "Next");
             DoubleUpButton = Widget<Button>(RewardScreen, "DoubleUp");
             HighScoreText = Widget<TextMeshProUGUI>(HighScoreScreen, "Amount");
+            HighScoreNextButton = Widget<Button>(HighScoreScreen, "Next");
             var indicator = RewardScreen.gameObject.AddComponent<RewardIdicator>()
                 .Set("_gold", Entry(RewardGoldText)).Set("_diamonds", Entry(Widget<TextMeshProUGUI>(RewardScreen, "Diamonds")))
                 .Set("_score", Entry(RewardScoreText)).Set("_goldText", Widget<TextMeshProUGUI>(RewardScreen, "GoldTotal"))
@@ -185,7 +191,8 @@ namespace Example
             Extensions(PauseScreen, pauseNav, back);
             Extensions(DefeatScreen, defeat);
             Extensions(RewardScreen, indicator);
-            Extensions(HighScoreScreen, highScore);
+            Extensions(HighScoreScreen, highScore, HighScoreNextButton.gameObject
+                .AddComponent<Synovik.UI.UICore.UIPrevScreenTransition>().Set("_button", HighScoreNextButton));
         }
 
         public static readonly List<UIScreen> Screens = new List<UIScreen>();
