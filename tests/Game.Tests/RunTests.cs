@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Example;
 using Synovik.Core;
@@ -9,6 +10,7 @@ using Synovik.Core.Props.Obstacles;
 using Synovik.Core.World;
 using Synovik.Meta.Data;
 using UnityEngine;
+using Random = UnityEngine.Random;
 using Xunit;
 
 namespace Game.Tests
@@ -23,21 +25,24 @@ namespace Game.Tests
         protected static StatisticsDataManager Stats => ManagerSingleton<StatisticsDataManager>.Instance;
         protected static GameStatistics RunStats => GameManager.GameStatistics;
 
-        /// Runs until the world has spawned a chunk of that prefab ahead of the runner (within the distance, if given)
-        /// and the runner can be hurt.
-        protected static Chunk NextChunk(string prefab, float within = 100f)
+        /// A chunk of that prefab that the world has spawned ahead of the runner, within the distance.
+        protected static Chunk Ahead(string prefab, float within = 100f, Func<Chunk, bool> ready = null) =>
+            GameManager.WorldGenerator.GeneratedChunks.LastOrDefault(c => c.name == prefab + "(Clone)" && (ready == null || ready(c)) &&
+                c.StartGlobalPosition.z > Runner.transform.position.z && c.StartGlobalPosition.z < Runner.transform.position.z + within);
+
+        protected static void RunUntil(Func<bool> condition)
         {
-            for (int i = 0; i < 3600; i++, UnityHost.Frame())
-            {
-                var chunk = GameManager.WorldGenerator.GeneratedChunks.LastOrDefault(c => c.name == prefab + "(Clone)" &&
-                    c.ParentedEnemies.Count == c.enemyArray.Length);
-                float ahead = chunk == null ? -1f : chunk.StartGlobalPosition.z - Runner.transform.position.z;
-                if (ahead > 0f && ahead < within && !Runner.IsInvincible) return chunk;
-            }
-            throw new Xunit.Sdk.XunitException("no " + prefab + " chunk spawned");
+            for (int i = 0; i < 3600 && !condition(); i++) UnityHost.Frame();
+            Assert.True(condition());
         }
 
-        /// The trigger of an obstacle (or of a zombie's body) and the detection zones of a zombie.
+        /// Runs until such a chunk is ahead and the runner can be hurt.
+        protected static Chunk NextChunk(string prefab, float within = 100f, Func<Chunk, bool> ready = null)
+        {
+            RunUntil(() => Ahead(prefab, within, ready) != null && !Runner.IsInvincible);
+            return Ahead(prefab, within, ready);
+        }
+
         protected static Currency[] Coins(Chunk chunk) => chunk.ParentedCoins.Where(c => c.name == "Coin(Clone)").ToArray();
 
         protected static ObstaclePart Part(Component prop) => prop.GetComponentInChildren<ObstaclePart>();
@@ -220,8 +225,7 @@ namespace Game.Tests
             Assert.Equal(3, Runner.NumberOfLives);
 
             // A live one met on the run hurts; a bullet kills it.
-            UnityHost.Run(1.5f);
-            zombie = NextChunk("Zombies").ParentedEnemies[0];
+            zombie = NextChunk("Zombies", ready: c => c != chunk).ParentedEnemies[0];
             Touch(Zone(zombie, "HitZone"));
             Assert.Equal(2, Runner.NumberOfLives);
             Assert.True(zombie.gameObject.activeSelf);

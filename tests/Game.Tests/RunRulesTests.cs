@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using System.Linq;
+using Example;
+using Synovik.Core;
+using Synovik.Core.World;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RunRulesTests : RunTestBase
+    {
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void StartButton_ShowsTutorialScreenUntilTutorialIsPassed(bool passed)
+        {
+            StartGame();
+            Player.TutorialPassed = passed;
+            GameScenes.StartButton.onClick.Invoke();
+            Assert.Same(passed ? GameScenes.PlayScreen : GameScenes.TutorialScreen, GameScenes.UI.CurrentScreen);
+        }
+
+        #region Restart cost and ad restart
+
+        [Fact]
+        public void RestartForDiamonds_RefusedWhenTooFew()
+        {
+            StartRun();
+            Player.Diamonds = 4;
+            Die();
+            Assert.False(GameScenes.RestartButton.interactable);
+            GameScenes.RestartButton.onClick.Invoke();
+            Assert.Equal(4, Player.Diamonds);
+            Assert.True(GameScenes.DefeatScreen.Active);
+            Assert.True(GameManager.IsPaused);
+        }
+
+        [Fact]
+        public void RestartForAd_OnlyOnceAndNotWhenTheAdFails()
+        {
+            StartRun();
+            Die();
+            Assert.True(GameScenes.AdRestartButton.interactable);
+            Advertisements.Instance.WillFail = true;
+            GameScenes.AdRestartButton.onClick.Invoke();
+            Assert.True(GameScenes.DefeatScreen.Active);
+            Assert.True(GameManager.IsPaused);
+
+            Advertisements.Instance.WillFail = false;
+            GameScenes.AdRestartButton.onClick.Invoke();
+            Assert.False(GameManager.IsPaused);
+            Assert.Equal(3, Runner.NumberOfLives);
+            Assert.Equal(1, Stats.AdsWatched);
+
+            Die();
+            Assert.False(GameScenes.AdRestartButton.interactable);
+            Assert.Equal("5", GameScenes.RestartCostText.text);
+        }
+
+        #endregion
+
+        [Theory]
+        [InlineData("Zombie", false, 2)]
+        [InlineData("Pit", false, 2)]
+        [InlineData("Pit", true, 0)]
+        public void Damage_WhileInvincible_OnlyFromObstaclesThatDamageInvincibility(string second, bool damagesInvincibility, int lives)
+        {
+            StartRun();
+            RunUntil(() => Ahead("Barriers") != null && Ahead("Zombies") != null && !Runner.IsInvincible);
+            var obstacles = Ahead("Barriers").ParentedObstacles;
+            var pit = obstacles.Single(o => o.name == "Pit(Clone)");
+            pit.SetObstacleProperties(false, 0, 0, damagesInvincibility);
+            Touch(Part(obstacles.Single(o => o.name == "Barrier(Clone)")));
+            Assert.True(Runner.IsInvincible);
+
+            if (second == "Pit") Touch(Part(pit));
+            else Touch(Zone(Ahead("Zombies").ParentedEnemies[0], "HitZone"));
+            Assert.Equal(lives, Runner.NumberOfLives);
+        }
+
+        [Theory]
+        [InlineData("slide", 0, 1, 0)]
+        [InlineData("swipe", 0, 0, 1)]
+        [InlineData("frozen", 0, 0, 0)]
+        public void Zombie_MetSlidingSwipingOrFrozen_IsKilledAndCountedByThatMove(string move, int byJump, int bySlide, int bySwipe)
+        {
+            StartRun();
+            var zombie = NextChunk("Zombies").ParentedEnemies[0];
+            if (move == "slide") Swipe(new Vector2(0, -300));
+            if (move == "swipe") Swipe(new Vector2(-300, 0));
+            if (move == "frozen") zombie.Freeze();
+            UnityHost.Frame();
+            Touch(Zone(zombie, "HitZone"));
+            Assert.False(zombie.gameObject.activeSelf);
+            Assert.Equal(3, Runner.NumberOfLives);
+            Assert.Equal(1, Stats.NormalZombiesKilled);
+            Assert.Equal((byJump, bySlide, bySwipe), (Stats.ZombiesKilledByJump, Stats.ZombiesKilledBySlide, Stats.ZombiesKilledBySwipe));
+        }
+
+        [Theory]
+        [InlineData(-1, true, false, false, 0)]
+        [InlineData(0, false, true, false, 1)]
+        [InlineData(1, false, false, true, 0)]
+        [InlineData(0, false, true, true, -1)]
+        [InlineData(1, true, false, false, 1)]
+        [InlineData(0, true, true, true, 0)]
+        public void TrackBlocker_MovesTheRunnerOffABlockedTrack(int track, bool left, bool mid, bool right, int expected)
+        {
+            StartRun();
+            var blocker = NextChunk("Barriers").ParentedTrackBlockers[0];
+            if (track != 0) Swipe(new Vector2(300 * track, 0));
+            (blocker.blockLeft, blocker.blockMid, blocker.blockRight) = (left, mid, right);
+            Touch(blocker);
+            Assert.Equal(expected, Runner.CurrentTrack);
+        }
+
+        [Fact]
+        public void Chunks_SpawnWithinGenerationDistance_RemovedBeyondRemovalDistance()
+        {
+            StartRun();
+            var chunks = GameManager.WorldGenerator.GeneratedChunks;
+            var previous = new List<Chunk>(chunks);
+            int spawned = 0, removed = 0;
+            for (int frame = 0; frame < 900; frame++)
+            {
+                UnityHost.Frame();
+                var runner = Runner.transform.position;
+                foreach (var chunk in chunks.Except(previous))
+                {
+                    spawned++;
+                    Assert.InRange(Vector3.Distance(chunk.StartGlobalPosition, runner), 49.6f, 50f);
+                }
+                foreach (var chunk in previous.Except(chunks))
+                {
+                    removed++;
+                    Assert.InRange(Vector3.Distance(chunk.EndGlobalPosition, runner), 60f, 60.4f);
+                    Assert.False(chunk.gameObject.activeSelf);
+                }
+                previous = new List<Chunk>(chunks);
+            }
+            Assert.True(spawned >= 4 && removed >= 2, $"{spawned} spawned, {removed} removed");
+        }
+
+        [Theory]
+        [InlineData(0f, 0.5f, 0.3f, 1)]
+        [InlineData(0.5f, 1f, 0.3f, 0)]
+        [InlineData(0f, 0.5f, 0.7f, 0)]
+        public void SpawnEntry_SpawnsOnlyWithinItsDifficultyRange(float min, float max, float difficulty, int zombies)
+        {
+            StartGame();
+            Player.TutorialPassed = true;
+            (GameScenes.ZombieChunk.enemyArray[0].minDifficultyToSpawn, GameScenes.ZombieChunk.enemyArray[0].maxDifficultyToSpawn) = (min, max);
+            GameScenes.GameManager.Set("speedCurve", new AnimationCurve(new Keyframe(0, difficulty), new Keyframe(1, difficulty)));
+            GameScenes.StartButton.onClick.Invoke();
+            var chunk = NextChunk("Zombies");
+            Assert.Equal(difficulty, GameManager.DifficultyCoefficent);
+            Assert.Equal(zombies, chunk.ParentedEnemies.Count);
+        }
+    }
+}
