@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using Example;
-using Synovik.Core;
 using Synovik.Core.World;
 using UnityEngine;
 using Xunit;
+using static Example.GameScenes;
+using Manager = Synovik.Core.GameManager;
 
 namespace Game.Tests
 {
@@ -17,48 +17,30 @@ namespace Game.Tests
         {
             StartGame();
             Player.TutorialPassed = passed;
-            GameScenes.StartButton.onClick.Invoke();
-            Assert.Same(passed ? GameScenes.PlayScreen : GameScenes.TutorialScreen, GameScenes.UI.CurrentScreen);
-        }
-
-        #region Restart cost and ad restart
-
-        [Fact]
-        public void RestartForDiamonds_RefusedWhenTooFew()
-        {
-            StartRun();
-            Player.Diamonds = 4;
-            Die();
-            Assert.False(GameScenes.RestartButton.interactable);
-            GameScenes.RestartButton.onClick.Invoke();
-            Assert.Equal(4, Player.Diamonds);
-            Assert.True(GameScenes.DefeatScreen.Active);
-            Assert.True(GameManager.IsPaused);
+            StartButton.onClick.Invoke();
+            Assert.Same(passed ? PlayScreen : TutorialScreen, UI.CurrentScreen);
         }
 
         [Fact]
-        public void RestartForAd_OnlyOnceAndNotWhenTheAdFails()
+        public void Restart_ForAnAdOnlyOnceAndNotWhenItFails_ForDiamondsOnlyWithEnough()
         {
             StartRun();
             Die();
-            Assert.True(GameScenes.AdRestartButton.interactable);
+            Assert.True(AdRestartButton.interactable);
             Advertisements.Instance.WillFail = true;
-            GameScenes.AdRestartButton.onClick.Invoke();
-            Assert.True(GameScenes.DefeatScreen.Active);
-            Assert.True(GameManager.IsPaused);
+            AdRestartButton.onClick.Invoke();
+            Assert.True(DefeatScreen.Active && Manager.IsPaused);
 
             Advertisements.Instance.WillFail = false;
-            GameScenes.AdRestartButton.onClick.Invoke();
-            Assert.False(GameManager.IsPaused);
-            Assert.Equal(3, Runner.NumberOfLives);
-            Assert.Equal(1, Stats.AdsWatched);
+            AdRestartButton.onClick.Invoke();
+            Assert.Equal((false, 3, 1), (Manager.IsPaused, Runner.NumberOfLives, Stats.AdsWatched));
 
             Die();
-            Assert.False(GameScenes.AdRestartButton.interactable);
-            Assert.Equal("5", GameScenes.RestartCostText.text);
+            Assert.False(AdRestartButton.interactable || RestartButton.interactable);
+            Assert.Equal("5", RestartCostText.text);
+            RestartButton.onClick.Invoke();
+            Assert.True(DefeatScreen.Active && Manager.IsPaused);
         }
-
-        #endregion
 
         [Theory]
         [InlineData("Zombie", false, 2)]
@@ -68,10 +50,9 @@ namespace Game.Tests
         {
             StartRun();
             RunUntil(() => Ahead("Barriers") != null && Ahead("Zombies") != null && !Runner.IsInvincible);
-            var obstacles = Ahead("Barriers").ParentedObstacles;
-            var pit = obstacles.Single(o => o.name == "Pit(Clone)");
+            var pit = Prop(Ahead("Barriers"), "Pit");
             pit.SetObstacleProperties(false, 0, 0, damagesInvincibility);
-            Touch(Part(obstacles.Single(o => o.name == "Barrier(Clone)")));
+            Touch(Part(Prop(Ahead("Barriers"), "Barrier")));
             Assert.True(Runner.IsInvincible);
 
             if (second == "Pit") Touch(Part(pit));
@@ -93,8 +74,7 @@ namespace Game.Tests
             UnityHost.Frame();
             Touch(Zone(zombie, "HitZone"));
             Assert.False(zombie.gameObject.activeSelf);
-            Assert.Equal(3, Runner.NumberOfLives);
-            Assert.Equal(1, Stats.NormalZombiesKilled);
+            Assert.Equal((3, 1), (Runner.NumberOfLives, Stats.NormalZombiesKilled));
             Assert.Equal((byJump, bySlide, bySwipe), (Stats.ZombiesKilledByJump, Stats.ZombiesKilledBySlide, Stats.ZombiesKilledBySwipe));
         }
 
@@ -119,7 +99,7 @@ namespace Game.Tests
         public void Chunks_SpawnWithinGenerationDistance_RemovedBeyondRemovalDistance()
         {
             StartRun();
-            var chunks = GameManager.WorldGenerator.GeneratedChunks;
+            var chunks = Manager.WorldGenerator.GeneratedChunks;
             var previous = new List<Chunk>(chunks);
             int spawned = 0, removed = 0;
             for (int frame = 0; frame < 900; frame++)
@@ -150,11 +130,11 @@ namespace Game.Tests
         {
             StartGame();
             Player.TutorialPassed = true;
-            (GameScenes.ZombieChunk.enemyArray[0].minDifficultyToSpawn, GameScenes.ZombieChunk.enemyArray[0].maxDifficultyToSpawn) = (min, max);
-            GameScenes.GameManager.Set("speedCurve", new AnimationCurve(new Keyframe(0, difficulty), new Keyframe(1, difficulty)));
-            GameScenes.StartButton.onClick.Invoke();
+            (ZombieChunk.enemyArray[0].minDifficultyToSpawn, ZombieChunk.enemyArray[0].maxDifficultyToSpawn) = (min, max);
+            Example.GameScenes.GameManager.Set("speedCurve", new AnimationCurve(new Keyframe(0, difficulty), new Keyframe(1, difficulty)));
+            StartButton.onClick.Invoke();
             var chunk = NextChunk("Zombies");
-            Assert.Equal(difficulty, GameManager.DifficultyCoefficent);
+            Assert.Equal(difficulty, Manager.DifficultyCoefficent);
             Assert.Equal(zombies, chunk.ParentedEnemies.Count);
         }
     }

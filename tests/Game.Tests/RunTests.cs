@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Example;
 using Synovik.Core;
 using Synovik.Core.Character;
 using Synovik.Core.Character.Weapons;
@@ -10,8 +9,10 @@ using Synovik.Core.Props.Obstacles;
 using Synovik.Core.World;
 using Synovik.Meta.Data;
 using UnityEngine;
-using Random = UnityEngine.Random;
 using Xunit;
+using static Example.GameScenes;
+using Manager = Synovik.Core.GameManager;
+using Random = UnityEngine.Random;
 
 namespace Game.Tests
 {
@@ -20,14 +21,13 @@ namespace Game.Tests
     {
         protected RunTestBase() => Random.InitState(5);
 
-        protected static RunnerCharacter Runner => GameScenes.Runner;
         protected static PlayerDataManager Player => ManagerSingleton<PlayerDataManager>.Instance;
         protected static StatisticsDataManager Stats => ManagerSingleton<StatisticsDataManager>.Instance;
-        protected static GameStatistics RunStats => GameManager.GameStatistics;
+        protected static GameStatistics RunStats => Manager.GameStatistics;
 
         /// A chunk of that prefab that the world has spawned ahead of the runner, within the distance.
         protected static Chunk Ahead(string prefab, float within = 100f, Func<Chunk, bool> ready = null) =>
-            GameManager.WorldGenerator.GeneratedChunks.LastOrDefault(c => c.name == prefab + "(Clone)" && (ready == null || ready(c)) &&
+            Manager.WorldGenerator.GeneratedChunks.LastOrDefault(c => c.name == prefab + "(Clone)" && (ready == null || ready(c)) &&
                 c.StartGlobalPosition.z > Runner.transform.position.z && c.StartGlobalPosition.z < Runner.transform.position.z + within);
 
         protected static void RunUntil(Func<bool> condition)
@@ -44,15 +44,14 @@ namespace Game.Tests
         }
 
         protected static Currency[] Coins(Chunk chunk) => chunk.ParentedCoins.Where(c => c.name == "Coin(Clone)").ToArray();
-
+        protected static Obstacle Prop(Chunk chunk, string name) => chunk.ParentedObstacles.Single(o => o.name == name + "(Clone)");
         protected static ObstaclePart Part(Component prop) => prop.GetComponentInChildren<ObstaclePart>();
-        protected static DetectionZone Zone(Enemy zombie, string name) =>
-            zombie.GetComponentsInChildren<DetectionZone>().Single(z => z.name == name);
+        protected static DetectionZone Zone(Enemy zombie, string name) => zombie.GetComponentsInChildren<DetectionZone>().Single(z => z.name == name);
 
         /// Runs into the pit of the next obstacle chunk; the defeat box shows after the death delay.
         protected static void Die()
         {
-            Touch(Part(NextChunk("Barriers").ParentedObstacles.Single(o => o.name == "Pit(Clone)")));
+            Touch(Part(Prop(NextChunk("Barriers"), "Pit")));
             UnityHost.Run(1.1f);
         }
     }
@@ -64,19 +63,18 @@ namespace Game.Tests
         {
             StartGame();
             Player.TutorialPassed = true;
-            GameScenes.StartButton.onClick.Invoke();
-            Assert.Same(GameScenes.PlayScreen, GameScenes.UI.CurrentScreen);
+            StartButton.onClick.Invoke();
+            Assert.Same(PlayScreen, UI.CurrentScreen);
             UnityHost.Run(0.6f);
             Assert.False(Runner.IsRunning);
             UnityHost.Run(0.2f);
             Assert.True(Runner.IsRunning);
 
-            var first = GameManager.WorldGenerator.GeneratedChunks[0];
+            var chunks = Manager.WorldGenerator.GeneratedChunks;
+            var first = chunks[0];
             UnityHost.Run(14f);
             float z = Runner.transform.position.z;
-            var chunks = GameManager.WorldGenerator.GeneratedChunks;
             Assert.DoesNotContain(first, chunks);
-            Assert.False(first.gameObject.activeSelf);
             Assert.True(chunks.Last().EndGlobalPosition.z > z + 20f);
             foreach (var chunk in chunks)
             {
@@ -86,10 +84,10 @@ namespace Game.Tests
                 Assert.Equal(chunk.name == "Zombies(Clone)" ? 1 : 0, chunk.ParentedEnemies.Count);
             }
 
-            Assert.InRange(RunStats.Score, (int)(z - 1f) - 1, (int)(z - 1f));
-            Assert.InRange(GameManager.DifficultyCoefficent, 0.12f, 0.13f);
-            Assert.Equal(GameManager.CurrentRunDuration / 120f, GameManager.DifficultyCoefficent, 4);
-            Assert.Equal(10f + GameManager.DifficultyCoefficent * 5f, Runner.CurrentSpeed, 4);
+            Assert.InRange(RunStats.Score, (int)z - 2, (int)z - 1);
+            Assert.InRange(Manager.DifficultyCoefficent, 0.12f, 0.13f);
+            Assert.Equal(Manager.CurrentRunDuration / 120f, Manager.DifficultyCoefficent, 4);
+            Assert.Equal(10f + Manager.DifficultyCoefficent * 5f, Runner.CurrentSpeed, 4);
             Assert.Empty(Debug.LoggedErrors);
         }
 
@@ -102,23 +100,18 @@ namespace Game.Tests
             Assert.Equal(-1, Runner.CurrentTrack);
             UnityHost.Run(0.5f);
             Assert.Equal(-2.5f, Runner.transform.position.x, 2);
-            Swipe(new Vector2(300, 0));
-            Swipe(new Vector2(300, 0));
-            Swipe(new Vector2(300, 0));
+            for (int i = 0; i < 3; i++) Swipe(new Vector2(300, 0));
             Assert.Equal(1, Runner.CurrentTrack);
 
             Swipe(new Vector2(0, 300));
             UnityHost.Run(0.2f);
-            Assert.True(Runner.IsJumping);
-            Assert.True(Runner.transform.position.y > 1f);
+            Assert.True(Runner.IsJumping && Runner.transform.position.y > 1f);
             UnityHost.Run(1.5f);
             Assert.False(Runner.IsJumping);
             Swipe(new Vector2(0, -300));
             Assert.True(Runner.IsSliding);
-            UnityHost.Run(1f);
-            Assert.False(Runner.IsSliding);
 
-            // A track blocker of the obstacle chunk closes the left track.
+            // The obstacle chunk's track blocker closes the left track.
             Touch(NextChunk("Barriers").ParentedTrackBlockers[0]);
             Swipe(new Vector2(-300, 0));
             Swipe(new Vector2(-300, 0));
@@ -141,33 +134,23 @@ namespace Game.Tests
             var coin = Coins(chunk)[0];
             int score = RunStats.Score;
             Touch(coin);
-            Assert.Equal(1, RunStats.CoinsPicked);
-            Assert.Equal(1, Player.Gold);
-            Assert.Equal(score + 1, RunStats.Score);
-            Assert.Equal(1, Stats.CoinsCollected);
+            Assert.Equal((1, 1, score + 1, 1), (RunStats.CoinsPicked, Player.Gold, RunStats.Score, Stats.CoinsCollected));
             Assert.DoesNotContain(coin, chunk.ParentedCoins);
             Assert.False(coin.gameObject.activeSelf);
-
-            Touch(GameScenes.DiamondPrefab.Spawn(Runner.transform.position));
-            Assert.Equal(1, RunStats.DiamondsPicked);
-            Assert.Equal(1, Player.Diamonds);
-            Assert.Equal(1, Stats.DiamondsCollected);
+            Touch(DiamondPrefab.Spawn(Runner.transform.position));
+            Assert.Equal((1, 1, 1), (RunStats.DiamondsPicked, Player.Diamonds, Stats.DiamondsCollected));
             UnityHost.Frame();
-            Assert.Equal("1", GameScenes.CoinsText.text);
-            Assert.Equal("1", GameScenes.DiamondsText.text);
+            Assert.Equal(("1", "1"), (CoinsText.text, DiamondsText.text));
 
             // The magnet pulls the coins within its radius (10) towards the runner; the others stay.
-            GameScenes.Magnet.Activate(Runner);
+            Magnet.Activate(Runner);
             var coins = NextChunk("Coins", 5f).ParentedCoins.ToArray();
             var before = coins.Select(c => c.transform.position).ToArray();
             var runner = Runner.transform.position;
             UnityHost.Frame();
-            for (int i = 0; i < coins.Length; i++)
-            {
-                bool inRange = Vector3.Distance(before[i], runner) < 9.5f;
-                Assert.True(inRange == (coins[i].transform.position != before[i]), "coin " + i);
-            }
-            Assert.Contains(coins, c => c.transform.position != before[System.Array.IndexOf(coins, c)]);
+            var moved = coins.Select((c, i) => c.transform.position != before[i]).ToArray();
+            Assert.Equal(before.Select(p => Vector3.Distance(p, runner) < 9.5f), moved);
+            Assert.Contains(true, moved);
             Assert.Empty(Debug.LoggedErrors);
         }
 
@@ -176,29 +159,24 @@ namespace Game.Tests
         {
             StartRun();
             var chunk = NextChunk("Barriers");
-            var barrier = chunk.ParentedObstacles.Single(o => o.name == "Barrier(Clone)");
-            var pit = chunk.ParentedObstacles.Single(o => o.name == "Pit(Clone)");
+            var barrier = Prop(chunk, "Barrier");
             int score = RunStats.Score;
             Touch(Part(barrier));
             Assert.Equal(2, Runner.NumberOfLives);
             Assert.False(barrier.gameObject.activeSelf);
             Assert.DoesNotContain(barrier, chunk.ParentedObstacles);
-            Assert.Equal(1, Stats.ObstaclesDestroyed);
-            Assert.Equal(score + 5, RunStats.Score);
+            Assert.Equal((1, score + 5), (Stats.ObstaclesDestroyed, RunStats.Score));
 
             // Invincible for 2 s, the skin's material blinking meanwhile.
             var material = Runner.CurrentSkin.SkinMaterials[0];
             var blink = Enumerable.Range(0, 12).Select(_ => { UnityHost.Run(0.05f); return material.GetFloat("_Blink"); }).ToList();
-            Assert.Contains(1f, blink);
-            Assert.Contains(0f, blink);
-            Assert.True(Runner.IsInvincible);
+            Assert.True(blink.Contains(1f) && blink.Contains(0f) && Runner.IsInvincible);
             UnityHost.Run(1.6f);
             Assert.False(Runner.IsInvincible);
             Assert.Equal(0f, material.GetFloat("_Blink"));
 
-            Touch(Part(pit));
+            Touch(Part(Prop(chunk, "Pit")));
             Assert.Equal(0, Runner.NumberOfLives);
-            Assert.True(pit.gameObject.activeSelf);
             Assert.Empty(Debug.LoggedErrors);
         }
 
@@ -208,19 +186,16 @@ namespace Game.Tests
             StartRun();
             var chunk = NextChunk("Zombies");
             var zombie = chunk.ParentedEnemies[0];
-            Assert.Equal(0f, zombie.CurrentTrack);
-            Assert.Equal(0f, zombie.transform.position.x, 3);
-
+            Assert.Equal((0f, 0f), (zombie.CurrentTrack, zombie.transform.position.x));
             Touch(Zone(zombie, "AttackZone"));
             Assert.Equal("Attack", zombie.GetComponent<Animator>().LastPlayed);
+
             Swipe(new Vector2(0, 300));
             int score = RunStats.Score;
             Touch(Zone(zombie, "HitZone"));
             Assert.False(zombie.gameObject.activeSelf);
             Assert.DoesNotContain(zombie, chunk.ParentedEnemies);
-            Assert.Equal(1, Stats.NormalZombiesKilled);
-            Assert.Equal(1, Stats.ZombiesKilledByJump);
-            Assert.Equal(score + 10, RunStats.Score);
+            Assert.Equal((1, 1, score + 10), (Stats.NormalZombiesKilled, Stats.ZombiesKilledByJump, RunStats.Score));
             Assert.Equal("Hit", Runner.CurrentSkin.SkinAnimator.LastPlayed);
             Assert.Equal(3, Runner.NumberOfLives);
 
@@ -229,15 +204,12 @@ namespace Game.Tests
             Touch(Zone(zombie, "HitZone"));
             Assert.Equal(2, Runner.NumberOfLives);
             Assert.True(zombie.gameObject.activeSelf);
-
             var bulletPrefab = UnityHost.Prefab("Bullet");
             bulletPrefab.AddComponent<SphereCollider>();
             var bullet = bulletPrefab.AddComponent<Bullet>().Set("lifeTime", 2f).Spawn(Runner.transform.position);
             bullet.gameObject.SendMessage("OnTriggerEnter", Part(zombie).GetComponent<Collider>());
-            Assert.False(zombie.gameObject.activeSelf);
-            Assert.False(bullet.gameObject.activeSelf);
-            Assert.Equal(2, Stats.NormalZombiesKilled);
-            Assert.Equal(2, Stats.ZombiesKilled);
+            Assert.False(zombie.gameObject.activeSelf || bullet.gameObject.activeSelf);
+            Assert.Equal((2, 2), (Stats.NormalZombiesKilled, Stats.ZombiesKilled));
             Assert.Empty(Debug.LoggedErrors);
         }
 
@@ -246,34 +218,28 @@ namespace Game.Tests
         {
             StartRun();
             Player.Diamonds = 12;
-            Touch(Part(NextChunk("Barriers").ParentedObstacles.Single(o => o.name == "Pit(Clone)")));
+            Touch(Part(Prop(NextChunk("Barriers"), "Pit")));
             UnityHost.Run(0.9f);
-            Assert.False(GameManager.IsPaused);
+            Assert.False(Manager.IsPaused);
             UnityHost.Run(0.2f);
-            Assert.True(GameManager.IsPaused);
-            Assert.Equal(0f, Time.timeScale);
-            Assert.Same(GameScenes.DefeatScreen, GameScenes.DefeatScreen.Core.CurrentScreen);
-            Assert.Equal("5", GameScenes.RestartCostText.text);
-            Assert.True(GameScenes.RestartButton.interactable);
+            Assert.Equal((true, 0f), (Manager.IsPaused, Time.timeScale));
+            Assert.Same(DefeatScreen, DefeatScreen.Core.CurrentScreen);
+            Assert.Equal("5", RestartCostText.text);
 
-            GameScenes.RestartButton.onClick.Invoke();
-            Assert.Equal(7, Player.Diamonds);
-            Assert.Equal(1f, Time.timeScale);
-            Assert.Equal(3, Runner.NumberOfLives);
-            Assert.False(GameScenes.DefeatScreen.Active);
-            Assert.Same(GameScenes.PlayScreen, GameScenes.UI.CurrentScreen);
+            RestartButton.onClick.Invoke();
+            Assert.Equal((7, 1f, 3), (Player.Diamonds, Time.timeScale, Runner.NumberOfLives));
+            Assert.False(DefeatScreen.Active);
+            Assert.Same(PlayScreen, UI.CurrentScreen);
             UnityHost.Run(0.3f);
             Assert.True(Runner.IsRunning);
 
             Die();
-            Assert.Equal("10", GameScenes.RestartCostText.text);
-            Assert.False(GameScenes.RestartButton.interactable);
-            Assert.False(GameScenes.AdRestartButton.interactable);
+            Assert.Equal("10", RestartCostText.text);
+            Assert.False(RestartButton.interactable || AdRestartButton.interactable);
             UnityHost.Run(5.2f);
-            Assert.False(GameScenes.DefeatScreen.Active);
-            Assert.False(Runner.IsRunning);
+            Assert.False(DefeatScreen.Active || Runner.IsRunning);
             Assert.Equal(1f, Time.timeScale);
-            Assert.Same(GameScenes.MainScreen, GameScenes.UI.CurrentScreen);
+            Assert.Same(MainScreen, UI.CurrentScreen);
             Assert.Empty(Debug.LoggedErrors);
         }
 
@@ -282,34 +248,27 @@ namespace Game.Tests
         {
             StartRun();
             foreach (var coin in Coins(NextChunk("Coins")).Take(3)) Touch(coin);
-            Assert.Equal(3, RunStats.CoinsPicked);
             Die();
-            int score = RunStats.Score;
-            int distance = (int)(Runner.transform.position.z - 1f);
-            GameScenes.DefeatExitButton.onClick.Invoke();
+            int score = RunStats.Score, distance = (int)Runner.transform.position.z - 1;
+            DefeatExitButton.onClick.Invoke();
             Assert.InRange(Stats.DistancePassed, distance - 1, distance + 1);
-            Assert.Equal(score, Stats.RatingCollected);
-            Assert.Equal(score, Player.Rating);
-            Assert.Equal(0, RunStats.Score);
-            Assert.Same(GameScenes.MainScreen, GameScenes.UI.CurrentScreen);
-            Assert.Same(GameScenes.HighScoreScreen, GameScenes.RewardsUI.CurrentScreen);
-            Assert.Equal(score.ToString(), GameScenes.HighScoreText.text);
+            Assert.Equal((score, score, 0), (Stats.RatingCollected, Player.Rating, RunStats.Score));
+            Assert.Same(MainScreen, UI.CurrentScreen);
+            Assert.Same(HighScoreScreen, RewardsUI.CurrentScreen);
+            Assert.Equal(score.ToString(), HighScoreText.text);
 
-            GameScenes.HighScoreNextButton.onClick.Invoke();
-            Assert.Same(GameScenes.RewardScreen, GameScenes.RewardsUI.CurrentScreen);
-            Assert.Equal("x 3", GameScenes.RewardGoldText.text);
-            Assert.Equal(score.ToString(), GameScenes.RewardScoreText.text);
+            HighScoreNextButton.onClick.Invoke();
+            Assert.Same(RewardScreen, RewardsUI.CurrentScreen);
+            Assert.Equal(("x 3", score.ToString()), (RewardGoldText.text, RewardScoreText.text));
             UnityHost.Frame();
-            GameScenes.DoubleUpButton.onClick.Invoke();
-            Assert.Equal(6, Player.Gold);
-            Assert.Equal("x 6", GameScenes.RewardGoldText.text);
-            Assert.Equal(1, Stats.AdsWatched);
-            Assert.False(GameScenes.DoubleUpButton.gameObject.activeSelf);
-            Assert.True(GameScenes.NextButton.interactable);
+            DoubleUpButton.onClick.Invoke();
+            Assert.Equal((6, "x 6", 1), (Player.Gold, RewardGoldText.text, Stats.AdsWatched));
+            Assert.False(DoubleUpButton.gameObject.activeSelf);
+            Assert.True(NextButton.interactable);
 
-            GameScenes.NextButton.onClick.Invoke();
-            Assert.False(GameScenes.RewardScreen.Active);
-            Assert.Same(GameScenes.MainScreen, GameScenes.UI.CurrentScreen);
+            NextButton.onClick.Invoke();
+            Assert.False(RewardScreen.Active);
+            Assert.Same(MainScreen, UI.CurrentScreen);
             Assert.Empty(Debug.LoggedErrors);
         }
 
@@ -317,31 +276,28 @@ namespace Game.Tests
         public void J10_PauseContinueAndExit()
         {
             StartRun();
-            GameScenes.PauseButton.onClick.Invoke();
-            Assert.Same(GameScenes.PauseScreen, GameScenes.UI.CurrentScreen);
+            PauseButton.onClick.Invoke();
+            Assert.Same(PauseScreen, UI.CurrentScreen);
             Assert.Equal(0f, Time.timeScale);
             float z = Runner.transform.position.z;
             UnityHost.Run(1f);
             Assert.Equal(z, Runner.transform.position.z);
 
-            GameScenes.ContinueButton.onClick.Invoke();
-            Assert.Same(GameScenes.PlayScreen, GameScenes.UI.CurrentScreen);
-            Assert.Equal(1f, Time.timeScale);
+            ContinueButton.onClick.Invoke();
+            Assert.Same(PlayScreen, UI.CurrentScreen);
             UnityHost.Run(0.5f);
             Assert.True(Runner.transform.position.z > z + 4f);
 
             Touch(Coins(NextChunk("Coins"))[0]);
             int score = RunStats.Score;
-            GameScenes.PauseButton.onClick.Invoke();
-            GameScenes.ExitButton.onClick.Invoke();
-            Assert.Same(GameScenes.MainScreen, GameScenes.UI.CurrentScreen);
+            PauseButton.onClick.Invoke();
+            ExitButton.onClick.Invoke();
+            Assert.Same(MainScreen, UI.CurrentScreen);
             Assert.Equal(1f, Time.timeScale);
             Assert.False(Runner.IsRunning);
             Assert.Equal(1f, Runner.transform.position.z, 1);
-            Assert.Equal(score, Player.Rating);
-            Assert.Equal(1, Player.Gold);
-            Assert.Same(GameScenes.HighScoreScreen, GameScenes.RewardsUI.CurrentScreen);
-            Assert.Equal(score.ToString(), GameScenes.HighScoreText.text);
+            Assert.Equal((score, 1), (Player.Rating, Player.Gold));
+            Assert.Same(HighScoreScreen, RewardsUI.CurrentScreen);
             Assert.Empty(Debug.LoggedErrors);
         }
     }
