@@ -1,0 +1,173 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Example;
+using PG.Timespan;
+using Synovik.Core.Props;
+using Synovik.Meta.Chests;
+using Synovik.Meta.Data;
+using Synovik.Meta.Tasks.DayTasks;
+using TMPro;
+using UILogic;
+using UILogic.Events;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Random = UnityEngine.Random;
+
+namespace Game.Tests
+{
+    public class RewardTests : GameTest
+    {
+        private static PlayerDataManager Player => ManagerSingleton<PlayerDataManager>.Instance;
+        private static ShopDataManager ShopData => ManagerSingleton<ShopDataManager>.Instance;
+        private static StatisticsDataManager Stats => ManagerSingleton<StatisticsDataManager>.Instance;
+        private static TasksDataManager Tasks => ManagerSingleton<TasksDataManager>.Instance;
+
+        /// Wall-clock time passes for a running span.
+        private static void Pass(Timespan span, float seconds)
+        {
+            var start = typeof(Timespan).GetField("startTicks", BindingFlags.Instance | BindingFlags.NonPublic);
+            start.SetValue(span, (long)start.GetValue(span) - TimeSpan.FromSeconds(seconds).Ticks);
+        }
+
+        private static void Open(Button transition)
+        {
+            transition.onClick.Invoke();
+            UnityHost.Frame();
+        }
+
+        private static T Row<T>(Transform list, int index) where T : Component => list.GetChild(index).GetComponent<T>();
+
+        private static GameObject Child(Component parent, string name)
+        {
+            for (int i = 0; i < parent.transform.childCount; i++)
+                if (parent.transform.GetChild(i).name == name) return parent.transform.GetChild(i).gameObject;
+            return null;
+        }
+
+        private static string TextOf(Component row, string child) =>
+            Child(row, child).GetComponent<TextMeshProUGUI>()?.text ?? Child(row, child).GetComponent<Text>().text;
+
+        [Fact]
+        public void J22_FreeRewards()
+        {
+            StartGame();
+            Open(GameScenes.FreeRewardsButton);
+            var boxes = GameScenes.FreeRewardBoxes;
+            Assert.Equal(new[] { "x50", "x100", "x5" }, boxes.Select(b => TextOf(b, "Amount")));
+            Assert.False(Child(boxes[0], "Fade").activeSelf);
+            Assert.True(Child(boxes[1], "Fade").activeSelf);
+
+            foreach (var box in boxes) box.GetComponent<Button>().onClick.Invoke();
+            boxes[0].GetComponent<Button>().onClick.Invoke();
+
+            Assert.Equal(150, Player.Gold);
+            Assert.Equal(5, Player.Diamonds);
+            Assert.Equal(4, Advertisements.Instance.RewardedVideosShown);
+            Assert.Equal(-1, GameScenes.Shop.AdReward.CurrentRewardLevel);
+            Assert.All(boxes, b => Assert.True(Child(b, "Fade").activeSelf));
+            UnityHost.Run(1f);
+            Assert.StartsWith("Next rewards in 03:59:5", GameScenes.FreeRewardTimerText.text);
+
+            Pass(ShopData.AdRewardTimespan, 4 * 3600);
+            GameScenes.UI.Back();
+            Open(GameScenes.FreeRewardsButton);
+
+            Assert.Equal(0, GameScenes.Shop.AdReward.CurrentRewardLevel);
+            Assert.False(Child(boxes[0], "Fade").activeSelf);
+            Assert.Empty(Debug.LoggedErrors);
+        }
+
+        [Fact]
+        public void J23_FortuneWheel()
+        {
+            StartGame();
+            Player.Diamonds = 25;
+            Open(GameScenes.WheelButton);
+            Assert.Equal("Try your luck!", GameScenes.WheelHeaderText.text);
+            Assert.Equal("10", GameScenes.SpinPriceText.text);
+
+            GameScenes.AdSpinButton.onClick.Invoke();
+            UnityHost.Run(1f);
+            Assert.Equal(0, Player.Gold);
+            UnityHost.Run(1.5f);
+
+            var sector = Array.FindIndex(GameScenes.WheelHighlighters, h => h.activeSelf);
+            Assert.Equal(sector * 100 + 100, Player.Gold);
+            Assert.Equal(sector * 36f, GameScenes.Wheel.rotation.eulerAngles.z, 0.5f);
+            Assert.False(GameScenes.Shop.Lottery.CanRollForAd);
+            Assert.False(GameScenes.AdSpinButton.interactable);
+            Assert.StartsWith("00:59:5", GameScenes.WheelHeaderText.text);
+
+            var gold = Player.Gold;
+            GameScenes.AdSpinButton.onClick.Invoke();
+            GameScenes.DiamondSpinButton.onClick.Invoke();
+            UnityHost.Run(2.5f);
+
+            sector = Array.FindIndex(GameScenes.WheelHighlighters, h => h.activeSelf);
+            Assert.Equal(15, Player.Diamonds);
+            Assert.Equal(gold + sector * 100 + 100, Player.Gold);
+            Assert.Equal(3, ShopData.LotteryRollCounts);
+            Assert.Empty(Debug.LoggedErrors);
+        }
+
+        [Fact]
+        public void J24_Chests()
+        {
+            StartGame();
+            Player.Gold = 1000;
+            Random.InitState(7);
+
+            var reward = GameScenes.GoldChest.Buy();
+            Assert.Equal(900, Player.Gold);
+            var (gold, diamonds) = (Player.Gold, Player.Diamonds);
+            reward.Recieve();
+            Assert.Equal(gold + reward.Gold, Player.Gold);
+            Assert.Equal(diamonds + reward.Diamonds, Player.Diamonds);
+            Assert.True(reward.Equipment == null || reward.Equipment.HasBeenBought);
+
+            gold = Player.Gold;
+            Assert.NotNull(GameScenes.GoldChest.Reroll());
+            Assert.NotNull(GameScenes.GoldChest.Reroll());
+            Assert.Equal(gold - 33 - 66, Player.Gold);
+            Assert.Equal(133, GameScenes.GoldChest.PotentialReward.RerollCost);
+        }
+
+        [Fact]
+        public void J25_DayTasks()
+        {
+            StartGame();
+            Open(GameScenes.TasksButton);
+            var tasks = Tasks.AvailableDayTasks;
+            Assert.Equal(4, GameScenes.TasksList.childCount);
+            Assert.Equal(4, tasks.Select(t => t.DayTaskData.TaskClass).Distinct().Count());
+            var row = Row<UITaskContainer>(GameScenes.TasksList, 0);
+            var task = tasks[0];
+            Assert.Equal(task.DayTaskData.Name, TextOf(row, "Name"));
+            Assert.Equal($"0/{task.Target}", TextOf(row, "ProgressText"));
+            Assert.False(Child(row, "Collect").activeSelf);
+
+            AddProgress(task.DayTaskData.TaskClass, task.Target);
+            GameScenes.UI.Back();
+            Open(GameScenes.TasksButton);
+            Assert.True(Child(row, "Collect").activeSelf);
+            var (gold, diamonds) = (Player.Gold, Player.Diamonds);
+            Child(row, "Collect").GetComponent<Button>().onClick.Invoke();
+
+            Assert.Equal(gold + diamonds + task.DayTaskData.TaskData(0).Prize, Player.Gold + Player.Diamonds);
+            Assert.Equal(1, task.CurrentLevel);
+            Assert.True(Child(row, "Completed").activeSelf);
+
+            var unused = GameScenes.DayTasks.Single(info => tasks.All(t => t.DayTaskData != info));
+            Tasks.ChangeDayTaskAtPosition(2);
+            Assert.Same(unused, Tasks.AvailableDayTasks[2].DayTaskData);
+        }
+
+        private static void AddProgress(Synovik.Meta.Tasks.TaskInfo.TaskType type, int amount)
+        {
+            var statistic = typeof(StatisticsDataManager).GetProperty(type.ToString());
+            statistic.SetValue(Stats, (int)statistic.GetValue(Stats) + amount);
+        }
+    }
+}
