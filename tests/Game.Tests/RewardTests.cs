@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Example;
+using PG.ObjectPooling;
 using PG.Timespan;
 using Synovik.Core.Props;
 using Synovik.Meta.Chests;
@@ -162,6 +163,72 @@ namespace Game.Tests
             var unused = GameScenes.DayTasks.Single(info => tasks.All(t => t.DayTaskData != info));
             Tasks.ChangeDayTaskAtPosition(2);
             Assert.Same(unused, Tasks.AvailableDayTasks[2].DayTaskData);
+        }
+
+        [Fact]
+        public void J26_Achievements()
+        {
+            StartRun();
+            Stats.CoinsCollected = 99;
+            Touch(GameScenes.CoinPrefab.Spawn(GameScenes.Runner.transform.position));
+
+            var notice = GameScenes.NotificationsParent.GetChild(0);
+            Assert.True(notice.gameObject.activeSelf);
+            Assert.Equal("Achievement!", TextOf(notice, "Head"));
+            Assert.Equal("Collector", TextOf(notice, "Message"));
+            UnityHost.Run(3.5f);
+            Assert.False(notice.gameObject.activeSelf);
+
+            GameScenes.UI.ResetStack();
+            Open(GameScenes.AchievementsButton);
+            var row = Row<UIAchievementsContainer>(GameScenes.AchievementsList, 1);
+            Assert.Equal("100/100", TextOf(row, "ProgressText"));
+            Child(row, "Collect").GetComponent<Button>().onClick.Invoke();
+            Child(row, "Collect").GetComponent<Button>().onClick.Invoke();
+
+            Assert.Equal(5, Player.Diamonds);
+            Assert.Equal("100/1000", TextOf(row, "ProgressText"));
+            Assert.Equal("20", TextOf(row, "Reward"));
+            Assert.False(Child(row, "Collect").activeSelf);
+            Assert.Empty(Debug.LoggedErrors);
+        }
+
+        [Fact]
+        public void J27_Events()
+        {
+            StartGameWithEvent();
+            Open(GameScenes.EventsButton);
+            var rows = new[] { Row<UIEventsContainer>(GameScenes.EventTasksList, 0), Row<UIEventsContainer>(GameScenes.EventTasksList, 1) };
+            Assert.Equal("Event: collect coins", TextOf(rows[0], "Name"));
+            Assert.Equal("0/5", TextOf(rows[0], "ProgressText"));
+            Assert.Equal("0/2", GameScenes.EventProgressText.text);
+
+            Stats.CoinsCollected += 5;
+            Stats.ZombiesKilled += 2;
+            GameScenes.UI.Back();
+            Open(GameScenes.EventsButton);
+            Assert.Equal("5/5", TextOf(rows[0], "ProgressText"));
+            foreach (var row in rows) Child(row, "Collect").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal((20, 3), (Player.Gold, Player.Diamonds));
+            Assert.Equal("Completed", TextOf(rows[1], "Reward"));
+            UnityHost.Run(0.6f);
+            Assert.Equal("2/2", GameScenes.EventProgressText.text);
+
+            GameScenes.EventRewardButton.onClick.Invoke();
+            GameScenes.EventRewardButton.onClick.Invoke();
+
+            Assert.Equal(320, Player.Gold);
+            Assert.False(Tasks.CanGetRewardForCurrentEvent);
+            Assert.Empty(Debug.LoggedErrors);
+        }
+
+        /// The loader scene whose MetaEntityManager also holds the current event's tasks.
+        private static void StartGameWithEvent()
+        {
+            GameScenes.Register();
+            GameScenes.BuildLoader();
+            GameScenes.DayTasks.AddRange(GameScenes.EventTasks());
+            UnityHost.Run(1f);
         }
 
         private static void AddProgress(Synovik.Meta.Tasks.TaskInfo.TaskType type, int amount)
