@@ -42,13 +42,13 @@ namespace Example
         static partial void BuildRewardScreens(GameObject ui)
         {
             var icons = new { Gold = new Sprite(), Diamonds = new Sprite(), Skin = new Sprite() };
-            Shop.AdReward.Set("rewards", new[] { Prize(0, 50, 0), Prize(1, 100, 0), Prize(2, 0, 5) });
+            Shop.AdReward.Set("rewards", new[] { RewardOf(0, 50, 0), RewardOf(1, 100, 0), RewardOf(2, 0, 5) });
             Shop.Lottery.Set("diamondRollPrice", 10)
                 .Set("cleanRewardCounTypes", new List<Reward.RewardType> { Reward.RewardType.Diamonds })
                 .Set("rewards", new List<RangeRewardEntry>
                 {
-                    Spins(1, 2, (Prize(0, 100, 0), 1f), (Prize(1, 200, 0), 1f)),
-                    Spins(3, 99, (Prize(5, 0, 10), 1f)),
+                    LotterySpins(1, 2, (RewardOf(0, 100, 0), 1f), (RewardOf(1, 200, 0), 1f)),
+                    LotterySpins(3, 99, (RewardOf(5, 0, 10), 1f)),
                 });
             GoldChest = MakeChest(1, "Chest", "Сундук", Chest.CostType.Gold, 100, 0.5f, 0.2f, 0.2f, 0.1f);
             SkinChest = MakeChest(2, "Skin chest", "Сундук скинов", Chest.CostType.Diamonds, 10, 0, 0, 1, 0);
@@ -58,11 +58,11 @@ namespace Example
             TasksScreen = Screen(ui, "DayTasks");
             AchievementsScreen = Screen(ui, "Achievements");
             EventsScreen = Screen(ui, "Event");
-            FreeRewardsButton = Transition(FreeRewardScreen);
-            WheelButton = Transition(WheelScreen);
-            TasksButton = Transition(TasksScreen);
-            AchievementsButton = Transition(AchievementsScreen);
-            EventsButton = Transition(EventsScreen);
+            FreeRewardsButton = RewardScreenButton(FreeRewardScreen);
+            WheelButton = RewardScreenButton(WheelScreen);
+            TasksButton = RewardScreenButton(TasksScreen);
+            AchievementsButton = RewardScreenButton(AchievementsScreen);
+            EventsButton = RewardScreenButton(EventsScreen);
 
             FreeRewardTimerText = Widget<TextMeshProUGUI>(FreeRewardScreen, "Timer");
             var freeRewards = FreeRewardScreen.gameObject.AddComponent<UIFreeRewardController>();
@@ -74,8 +74,7 @@ namespace Example
                     .Set("_icon", Widget<Image>(button, "Icon")).Set("_rewardIcon", Widget<Image>(button, "RewardIcon"))
                     .Set("_amount", Widget<TextMeshProUGUI>(button, "Amount")).Set("_fade", Go("Fade", button.gameObject))
                     .Set("_completed", Go("Completed", button.gameObject)).Set("_uncompleted", Go("Uncompleted", button.gameObject));
-                typeof(RewardAdverbButton).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(box, button);
-                FreeRewardBoxes[i] = box;
+                FreeRewardBoxes[i] = AdButton(box, button);
             }
             freeRewards.Set("_boxes", FreeRewardBoxes).Set("_shop", Shop).Set("_fadenButton", new Sprite())
                 .Set("_unFadenButton", new Sprite()).Set("_iconFaden", new Color(0.5f, 0.5f, 0.5f, 1f)).Set("_iconUnFaden", Color.white)
@@ -104,16 +103,15 @@ namespace Example
                 .Set("_adSpinButtonData", FadeData(AdSpinButton)).Set("_crystalsSpinButtonData", FadeData(DiamondSpinButton))
                 .Set("_activeBtn", new Sprite()).Set("_inactiveBtn", new Sprite()).Set("_buttonsFade", 0.5f)
                 .Set("_tryUrLuck", Text("Try your luck!", "Испытай удачу!"));
-            var lotteryAd = AdSpinButton.gameObject.AddComponent<LotteryAdverb>().Set("_wheel", wheel);
-            typeof(RewardAdverbButton).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lotteryAd, AdSpinButton);
+            AdButton(AdSpinButton.gameObject.AddComponent<LotteryAdverb>().Set("_wheel", wheel), AdSpinButton);
 
             TasksList = Go("List", TasksScreen.gameObject).transform;
-            var tasks = TasksScreen.gameObject.AddComponent<UITasksController>().Set("_container", TaskRow<UITaskContainer>("TaskRow"))
+            var tasks = TasksScreen.gameObject.AddComponent<UITasksController>().Set("_container", RewardTaskRow<UITaskContainer>("TaskRow"))
                 .Set("_tasksParent", TasksList).Set("_gold", icons.Gold).Set("_diamonds", icons.Diamonds).Set("_skin", icons.Skin);
 
             AchievementsList = Go("List", AchievementsScreen.gameObject).transform;
             var achievements = AchievementsScreen.gameObject.AddComponent<UIAchievementsController>()
-                .Set("_container", TaskRow<UIAchievementsContainer>("AchievementRow")).Set("_tasksParent", AchievementsList)
+                .Set("_container", RewardTaskRow<UIAchievementsContainer>("AchievementRow")).Set("_tasksParent", AchievementsList)
                 .Set("_gold", icons.Gold).Set("_diamonds", icons.Diamonds).Set("_skin", icons.Skin);
 
             NotificationsParent = Go("Notifications", PlayScreen.gameObject).transform;
@@ -138,7 +136,7 @@ namespace Example
                 .Set("_completedText", Text("Completed", "Выполнено"));
             EventRewardButton = Widget<Button>(EventsScreen, "CollectEventReward");
             EventProgressText = Widget<Text>(EventsScreen, "EventProgress");
-            EventReward = Prize(0, 300, 0);
+            EventReward = RewardOf(0, 300, 0);
             var eventReward = EventsScreen.gameObject.AddComponent<UIEventRewardController>()
                 .Set("_slider", Widget<Slider>(EventsScreen, "EventSlider")).Set("_count", EventProgressText)
                 .Set("_collect", EventRewardButton).Set("_reward", EventReward)
@@ -152,7 +150,8 @@ namespace Example
             Extensions(EventsScreen, events, eventReward);
         }
 
-        /// The event's tasks: day task content of the current event (id 1), held by the MetaEntityManager with the day tasks.
+        /// The current event's tasks (event id 1): day task content that the loader's MetaEntityManager holds with the day
+        /// tasks, so that a saved game that refers to them loads.
         public static List<DayTaskInfo> EventTasks() => new List<DayTaskInfo>
         {
             Task<DayTaskInfo>(101, "Event: collect coins", "Событие: собери монеты", TaskInfo.TaskType.CoinsCollected, 5, 20)
@@ -161,7 +160,14 @@ namespace Example
                 .Set("isEventTask", true).Set("eventID", 1).Set("prizeCurrency", TaskInfo.PrizeType.Diamonds),
         };
 
-        private static Button Transition(UIScreen destination)
+        /// The ad button's own serialized button (a subclass may serialize another field of the same name).
+        private static T AdButton<T>(T adButton, Button button) where T : RewardAdverbButton
+        {
+            typeof(RewardAdverbButton).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(adButton, button);
+            return adButton;
+        }
+
+        private static Button RewardScreenButton(UIScreen destination)
         {
             var button = Widget<Button>(MainScreen, destination.name + "Button");
             Extensions(MainScreen, button.gameObject.AddComponent<UITransition>()
@@ -170,7 +176,7 @@ namespace Example
         }
 
         /// A list row prefab of a task screen: name, description, reward, progress, collect button.
-        private static T TaskRow<T>(string name) where T : UIContainer
+        private static T RewardTaskRow<T>(string name) where T : UIContainer
         {
             var row = UnityHost.Prefab(name).AddComponent<T>();
             return row.Set("_name", Widget<TextMeshProUGUI>(row, "Name")).Set("_description", Widget<TextMeshProUGUI>(row, "Description"))
@@ -179,10 +185,10 @@ namespace Example
                 .Set("_rewardType", Widget<Image>(row, "RewardType")).Set("_completed", Go("Completed", row.gameObject));
         }
 
-        private static Reward Prize(int id, int gold, int diamonds) =>
+        private static Reward RewardOf(int id, int gold, int diamonds) =>
             new Reward(null, gold, diamonds, null, diamonds > 0 ? Reward.RewardType.Diamonds : Reward.RewardType.Gold).Set("_id", id);
 
-        private static RangeRewardEntry Spins(int min, int max, params (Reward Reward, float Probability)[] entries)
+        private static RangeRewardEntry LotterySpins(int min, int max, params (Reward Reward, float Probability)[] entries)
         {
             var list = new List<RewardEntry>();
             foreach (var (reward, probability) in entries) list.Add(new RewardEntry().Set("reward", reward).Set("probability", probability));

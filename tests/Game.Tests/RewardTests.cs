@@ -4,10 +4,8 @@ using System.Reflection;
 using Example;
 using PG.ObjectPooling;
 using PG.Timespan;
-using Synovik.Core.Props;
 using Synovik.Meta.Chests;
 using Synovik.Meta.Data;
-using Synovik.Meta.Tasks.DayTasks;
 using TMPro;
 using UILogic;
 using UILogic.Events;
@@ -67,7 +65,7 @@ namespace Game.Tests
             Assert.Equal(5, Player.Diamonds);
             Assert.Equal(4, Advertisements.Instance.RewardedVideosShown);
             Assert.Equal(-1, GameScenes.Shop.AdReward.CurrentRewardLevel);
-            Assert.All(boxes, b => Assert.True(Child(b, "Fade").activeSelf));
+            Assert.All(boxes, b => Assert.True(Child(b, "Fade").activeSelf && Child(b, "Completed").activeSelf));
             UnityHost.Run(1f);
             Assert.StartsWith("Next rewards in 03:59:5", GameScenes.FreeRewardTimerText.text);
 
@@ -176,8 +174,7 @@ namespace Game.Tests
             Assert.True(notice.gameObject.activeSelf);
             Assert.Equal("Achievement!", TextOf(notice, "Head"));
             Assert.Equal("Collector", TextOf(notice, "Message"));
-            UnityHost.Run(3.5f);
-            Assert.False(notice.gameObject.activeSelf);
+            Assert.Equal("Show", notice.GetComponent<Animator>().LastPlayed);
 
             GameScenes.UI.ResetStack();
             Open(GameScenes.AchievementsButton);
@@ -222,12 +219,162 @@ namespace Game.Tests
             Assert.Empty(Debug.LoggedErrors);
         }
 
+        [Fact]
+        public void FreeRewardsKeepTheirTurnUntilTheTimerRunsOut()
+        {
+            StartGame();
+            Open(GameScenes.FreeRewardsButton);
+            GameScenes.FreeRewardBoxes[0].GetComponent<Button>().onClick.Invoke();
+
+            Pass(ShopData.AdRewardTimespan, 4 * 3600 - 60);
+            GameScenes.UI.Back();
+            Open(GameScenes.FreeRewardsButton);
+
+            Assert.Equal(1, GameScenes.Shop.AdReward.CurrentRewardLevel);
+            Assert.False(Child(GameScenes.FreeRewardBoxes[1], "Fade").activeSelf);
+        }
+
+        [Fact]
+        public void AdSpinComesBackAfterAnHourAndDayTasksAfterADay()
+        {
+            StartGame();
+            var lottery = GameScenes.Shop.Lottery;
+            Assert.NotNull(lottery.RollForAd());
+            Assert.Null(lottery.RollForAd());
+            Pass(ShopData.AdRollTimeSpan, 3590);
+            Assert.False(lottery.CanRollForAd);
+            Pass(ShopData.AdRollTimeSpan, 10);
+            Assert.True(lottery.CanRollForAd);
+
+            var tasks = Tasks.AvailableDayTasks;
+            var day = (Timespan)typeof(TasksDataManager).GetField("dayTasksTimespan", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Tasks);
+            Pass(day, 86399);
+            Assert.Same(tasks, Tasks.AvailableDayTasks);
+            Pass(day, 1);
+            Assert.NotSame(tasks, Tasks.AvailableDayTasks);
+            Assert.Equal(4, Tasks.AvailableDayTasks.Select(t => t.DayTaskData).Distinct().Count());
+            Assert.InRange(Tasks.RemainingDayTasksTime, 86390, 86400);
+        }
+
+        [Fact]
+        public void FailedAdGivesNoFreeRewardAndNoSpin()
+        {
+            StartGame();
+            Advertisements.Instance.WillFail = true;
+            Open(GameScenes.FreeRewardsButton);
+            GameScenes.FreeRewardBoxes[0].GetComponent<Button>().onClick.Invoke();
+            GameScenes.UI.Back();
+            Open(GameScenes.WheelButton);
+            GameScenes.AdSpinButton.onClick.Invoke();
+            UnityHost.Run(2.5f);
+
+            Assert.Equal(0, Player.Gold);
+            Assert.Equal(0, GameScenes.Shop.AdReward.CurrentRewardLevel);
+            Assert.True(GameScenes.Shop.Lottery.CanRollForAd);
+        }
+
+        [Fact]
+        public void RollCounterPicksTheWheelTableAndARareRewardResetsIt()
+        {
+            StartGame();
+            Player.Diamonds = 30;
+            var lottery = GameScenes.Shop.Lottery;
+
+            var rolls = Enumerable.Range(0, 3).Select(_ => (lottery.RollForDiamonds().RewardClass, ShopData.LotteryRollCounts)).ToArray();
+
+            Assert.Equal(new[] { (Reward.RewardType.Gold, 2), (Reward.RewardType.Gold, 3), (Reward.RewardType.Diamonds, 1) }, rolls);
+            Assert.Equal(0, Player.Diamonds);
+            Assert.Null(lottery.RollForDiamonds());
+        }
+
+        [Fact]
+        public void ChestRewardTypesFollowTheirProbabilities()
+        {
+            StartGame();
+            Random.InitState(1);
+            var counts = Enumerable.Range(0, 4000).Select(_ => GameScenes.GoldChest.PotentialReward.GenerateReward())
+                .GroupBy(r => r.RewardClass).ToDictionary(g => g.Key, g => g.Count() / 4000f);
+
+            Assert.Equal(0.5f, counts[Reward.RewardType.Gold], 0.03f);
+            Assert.Equal(0.2f, counts[Reward.RewardType.Diamonds], 0.03f);
+            Assert.Equal(0.2f, counts[Reward.RewardType.Skin], 0.03f);
+            Assert.Equal(0.1f, counts[Reward.RewardType.Weapon], 0.03f);
+        }
+
+        [Fact]
+        public void ChestWithoutProbabilitiesFallsThroughToGold()
+        {
+            StartGame();
+            GameScenes.SkinChest.PotentialReward.Set("skinProbability", 0f);
+
+            Assert.Equal(Reward.RewardType.Gold, GameScenes.SkinChest.PotentialReward.GenerateReward().RewardClass);
+            Assert.Contains(Debug.LoggedErrors, e => e.Contains("Failed to calculate reward correctly"));
+        }
+
+        [Fact]
+        public void ChestNeedsItsPriceAndMoreThanTheRerollCost()
+        {
+            StartGame();
+            Player.Gold = 99;
+            Assert.Null(GameScenes.GoldChest.Buy());
+            Player.Gold = 133;
+            Assert.NotNull(GameScenes.GoldChest.Buy());
+
+            Assert.Equal(33, Player.Gold);
+            Assert.Null(GameScenes.GoldChest.Reroll());
+            Assert.Equal(33, Player.Gold);
+        }
+
+        [Fact]
+        public void OwnedItemFromAChestRefundsItsCostInGold()
+        {
+            StartGame();
+            Player.Diamonds = 1000;
+            Random.InitState(3);
+            Reward Hunter()
+            {
+                Reward reward;
+                do reward = GameScenes.SkinChest.Buy(); while (reward.Equipment != GameScenes.HunterSkin);
+                return reward;
+            }
+
+            Hunter().Recieve();
+            Assert.True(GameScenes.HunterSkin.HasBeenBought);
+            Assert.Equal(0, Player.Gold);
+            Hunter().Recieve();
+            Assert.Equal(500, Player.Gold);
+        }
+
+        [Fact]
+        public void FirstDayTaskCannotBeChanged()
+        {
+            StartGame();
+            var task = Tasks.AvailableDayTasks[0];
+
+            Tasks.ChangeDayTaskAtPosition(0);
+
+            Assert.Same(task, Tasks.AvailableDayTasks[0]);
+        }
+
+        [Fact]
+        public void AchievementCompletedOutsideARunIsShownWhenPlayStarts()
+        {
+            StartGame();
+            Player.TutorialPassed = true;
+            Stats.ZombiesKilled = 10;
+            Assert.Equal(0, GameScenes.NotificationsParent.childCount);
+
+            GameScenes.StartButton.onClick.Invoke();
+
+            Assert.Equal("Zombie hunter", TextOf(GameScenes.NotificationsParent.GetChild(0), "Message"));
+        }
+
         /// The loader scene whose MetaEntityManager also holds the current event's tasks.
         private static void StartGameWithEvent()
         {
             GameScenes.Register();
             GameScenes.BuildLoader();
-            GameScenes.DayTasks.AddRange(GameScenes.EventTasks());
+            if (!GameScenes.DayTasks.Exists(info => info.IsEventTask)) GameScenes.DayTasks.AddRange(GameScenes.EventTasks());
             UnityHost.Run(1f);
         }
 

@@ -87,7 +87,7 @@ namespace UILogic.FreeReward
                 }
                 else
                 {
-                    _boxes[i].Fade(_shop.AdReward.CurrentRewardLevel > i);
+                    _boxes[i].Fade(_shop.AdReward.CurrentRewardLevel > i || _shop.AdReward.CurrentRewardLevel < 0);
                 }
             }
         }
