@@ -158,7 +158,7 @@ namespace Game.Tests
             Assert.Equal(1, task.CurrentLevel);
             Assert.True(Child(row, "Completed").activeSelf);
 
-            var unused = GameScenes.DayTasks.Single(info => tasks.All(t => t.DayTaskData != info));
+            var unused = GameScenes.DayTasks.Single(info => !info.IsEventTask && tasks.All(t => t.DayTaskData != info));
             Tasks.ChangeDayTaskAtPosition(2);
             Assert.Same(unused, Tasks.AvailableDayTasks[2].DayTaskData);
         }
@@ -193,7 +193,7 @@ namespace Game.Tests
         [Fact]
         public void J27_Events()
         {
-            StartGameWithEvent();
+            StartGame();
             Open(GameScenes.EventsButton);
             var rows = new[] { Row<UIEventsContainer>(GameScenes.EventTasksList, 0), Row<UIEventsContainer>(GameScenes.EventTasksList, 1) };
             Assert.Equal("Event: collect coins", TextOf(rows[0], "Name"));
@@ -367,15 +367,6 @@ namespace Game.Tests
             GameScenes.StartButton.onClick.Invoke();
 
             Assert.Equal("Zombie hunter", TextOf(GameScenes.NotificationsParent.GetChild(0), "Message"));
-        }
-
-        /// The loader scene whose MetaEntityManager also holds the current event's tasks.
-        private static void StartGameWithEvent()
-        {
-            GameScenes.Register();
-            GameScenes.BuildLoader();
-            if (!GameScenes.DayTasks.Exists(info => info.IsEventTask)) GameScenes.DayTasks.AddRange(GameScenes.EventTasks());
-            UnityHost.Run(1f);
         }
 
         private static void AddProgress(Synovik.Meta.Tasks.TaskInfo.TaskType type, int amount)
