@@ -137,5 +137,19 @@ namespace Game.Tests
             Assert.Equal(difficulty, Manager.DifficultyCoefficent);
             Assert.Equal(zombies, chunk.ParentedEnemies.Count);
         }
+
+        [Fact]
+        public void Coins_WithTheNoObstaclesOption_AvoidTheChunksObstacleTracks()
+        {
+            StartGame();
+            Player.TutorialPassed = true;
+            CoinChunk.Set("spawnOptions", TrackSpawnOptions.RandomWithNoObstacles);
+            CoinChunk.obstacleArray = new[] { new ObstacleEntry(BarrierPrefab, 0.5f, -1, 0, 1), new ObstacleEntry(BarrierPrefab, 0.5f, 0, 0, 1) };
+            StartButton.onClick.Invoke();
+            var chunk = NextChunk("Coins");
+            Assert.NotEmpty(Coins(chunk));
+            Assert.All(Coins(chunk), coin => Assert.Equal(2.5f, coin.transform.position.x, 3));
+            Assert.Empty(Debug.LoggedErrors);
+        }
     }
 }

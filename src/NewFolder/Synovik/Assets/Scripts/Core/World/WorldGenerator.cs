@@ -228,6 +228,7 @@ namespace Synovik.Core.World
 			}
 			Chunk spawnedChunk = chunkToSpawn.Spawn(position, Quaternion.Euler(0, rotationAngle, 0), transform) as Chunk;
 			spawnedChunk.SpawnDistance = spawnDistance;
+			lastSpawnedChunk = spawnedChunk;
 			chunksToDespawn.Add(new DespawnEntry(spawnedChunk));
 			if (!useChunkHashesOverPrefabs && chunkToSpawn.FrontNextChunks.NextRandomChunk != null 
 				|| useChunkHashesOverPrefabs && chunkToSpawn.FrontNextChunks.NextRandomChunkName != "")
