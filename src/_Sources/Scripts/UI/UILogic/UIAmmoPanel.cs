@@ -64,6 +64,7 @@ namespace Synovik.UI.UILogic
         }
 
         public void ShowPanel() {
+            SetupBullets();
             _bulletsContainer.gameObject.SetActive(GameManager.PlayerCharacter.CurrentRangeWeapon != null);
             _anim.Play("Show");
         }
