@@ -85,6 +85,14 @@ namespace Game.Tests
             UnityHost.Run(1f);
         }
 
+        /// Magnet, coins rate, rating rate, lives, invincible, gun: what the boosters change.
+        protected static string Effects()
+        {
+            var runner = GameScenes.Runner;
+            return $"{runner.CoinMagnet.IsMagnet} {GameManager.GameStatistics.CoinIncomeRate} {GameManager.GameStatistics.RatingIncomeRate} " +
+                   $"{runner.NumberOfLives} {runner.IsInvincible} {runner.CurrentRangeWeapon != null}";
+        }
+
         protected static void Click(Button button) => button.OnPointerClick(null);
 
         protected static UIBoosterCotainer BoosterContainer(Booster booster) =>
@@ -126,13 +134,6 @@ namespace Game.Tests
             Assert.False(GameScenes.CoinsBonusMark.activeSelf);
             Assert.Equal("Hide", GameScenes.BonusPanel.GetComponent<Animator>().LastPlayed);
             Assert.Empty(Debug.LoggedErrors);
-        }
-
-        private static string Effects()
-        {
-            var runner = GameScenes.Runner;
-            return $"{runner.CoinMagnet.IsMagnet} {GameManager.GameStatistics.CoinIncomeRate} {GameManager.GameStatistics.RatingIncomeRate} " +
-                   $"{runner.NumberOfLives} {runner.IsInvincible} {runner.CurrentRangeWeapon != null}";
         }
 
         [Fact]
@@ -231,7 +232,6 @@ namespace Game.Tests
         [Fact]
         public void J15_Turns()
         {
-            UnityEngine.Random.InitState(15);
             StartRun();
             var rotator = Spawned(chunk => chunk.GetComponentsInChildren<ChunkRotator>());
             var turn = rotator.ParentChunk;
