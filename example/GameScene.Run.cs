@@ -54,7 +54,7 @@ namespace Example
             BuildTurnAndPrizes();
             // Chunks are removed once both their ends are farther than the removal distance: it must exceed the generation
             // distance (50), or a chunk spawned ahead is removed at once (and the 60 m tutorial chunk under the runner).
-            WorldGenerator.Set("maxRemovalDistance", 60).Set("magnetBooster", MagnetPickUp).Set("weaponBooster", WeaponPickUp)
+            WorldGenerator.Set("magnetBooster", MagnetPickUp).Set("weaponBooster", WeaponPickUp)
                 .Set("otherBoosters", new List<PickUpBooster> { CoinsPickUp, RatingPickUp, LifePickUp, ShieldPickUp })
                 .Set("startBoosterSpawnDistance", 40f).Set("midBoosterSpawnDistance", 200f)
                 .Set("dailyPrizePrefab", DailyPrizePrefab).Set("startDailyMinSpawnDistance", 30f)
@@ -92,18 +92,22 @@ namespace Example
         private static BoosterEntry BoosterAt(float position, int track, BoosterEntry.BoosterType type) =>
             new BoosterEntry(position, track) { BoosterClass = type, SpawnLogic = BoosterEntry.BoosterSpawnLogic.ByRange };
 
+        /// The other melee weapons' content, which the loader's MetaEntityManager holds beside the shop's.
+        private static List<EquipmentInfo> BuildWeaponContent() => new List<EquipmentInfo>
+        {
+            (FryingPanInfo = MeleeItem(31, "Frying pan", "Сковорода")),
+            (LollipopInfo = MeleeItem(32, "Lollipop", "Леденец")),
+            (PixelSwordInfo = MeleeItem(33, "Pixel sword", "Пиксельный меч")),
+            (ScytheInfo = MeleeItem(34, "Scythe", "Коса")),
+            (ShieldInfo = MeleeItem(35, "Shield", "Щит")),
+            (ShovelInfo = MeleeItem(36, "Shovel", "Лопата")),
+            (MacheteInfo = MeleeItem(37, "Machete", "Мачете")),
+            (KatanaInfo = MeleeItem(38, "Katana", "Катана")),
+            (ChainsawInfo = MeleeItem(39, "Chainsaw", "Бензопила")),
+        };
+
         private static void BuildWeapons()
         {
-            FryingPanInfo = MeleeItem(31, "Frying pan", "Сковорода");
-            LollipopInfo = MeleeItem(32, "Lollipop", "Леденец");
-            PixelSwordInfo = MeleeItem(33, "Pixel sword", "Пиксельный меч");
-            ScytheInfo = MeleeItem(34, "Scythe", "Коса");
-            ShieldInfo = MeleeItem(35, "Shield", "Щит");
-            ShovelInfo = MeleeItem(36, "Shovel", "Лопата");
-            MacheteInfo = MeleeItem(37, "Machete", "Мачете");
-            KatanaInfo = MeleeItem(38, "Katana", "Катана");
-            ChainsawInfo = MeleeItem(39, "Chainsaw", "Бензопила");
-
             var runner = Runner.gameObject;
             var weapons = (List<Weapon>)typeof(RunnerCharacter)
                 .GetField("weapons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Runner);
@@ -167,10 +171,6 @@ namespace Example
             var left = Go("LeftChunk", TurnChunk.gameObject, new Vector3(-3.75f, 0, 25));
             TurnChunk.Set("hasLeftChunk", true).Set("leftChunkPosition", left.transform).Set("leftChunkRadius", 5f)
                 .Set("leftNextChunks", new SpawnableChunks { PossibleChunks = new List<Chunk> { CoinChunk } });
-            foreach (var chunk in new[] { StartChunk, CoinChunk, ObstacleChunk, ZombieChunk, TutorialChunk })
-            {
-                chunk.FrontNextChunks.PossibleChunks.Add(TurnChunk);
-            }
 
             var rotator = UnityHost.Prefab("Rotator");
             var box = rotator.AddComponent<BoxCollider>();

@@ -233,6 +233,8 @@ namespace Game.Tests
         public void J15_Turns()
         {
             StartRun();
+            GameScenes.WorldGenerator.Set("startingChunk", GameScenes.TurnChunk);
+            GameScenes.WorldGenerator.ResetChunks();
             var rotator = Spawned(chunk => chunk.GetComponentsInChildren<ChunkRotator>());
             var turn = rotator.ParentChunk;
             RunTo(rotator);

@@ -29,6 +29,7 @@ namespace Game.Tests
         protected static void NewProcess()
         {
             UnityHost.Reset();
+            UnityEngine.Random.InitState(1);
             var game = typeof(Initializator).Assembly;
             foreach (var type in game.GetTypes().Where(t => !t.ContainsGenericParameters))
             {

@@ -52,12 +52,15 @@ namespace Game.Tests
         /// The runner picks up daily prizes, as it meets them in a run.
         protected static void PickDailyPrizes(int count)
         {
-            var prefab = UnityHost.Prefab("DailyPrize");
-            var prize = prefab.AddComponent<DailyPrize>().Set("attachedCollider", prefab.AddComponent<BoxCollider>());
+            ManagerSingleton<PlayerDataManager>.Instance.TutorialPassed = true;
+            StartButton.onClick.Invoke();
+            UnityHost.Run(1f);
             for (int i = 0; i < count; i++)
             {
-                Touch(prize.Spawn(Vector3.zero));
+                Touch(DailyPrizePrefab.Spawn(Runner.transform.position));
             }
+            PauseButton.onClick.Invoke();
+            ExitButton.onClick.Invoke();
         }
 
         protected static Button DayButton(int day) => ChildButton(DailyRewardDays[day - 1], "Collect");

@@ -12,17 +12,17 @@ namespace Game.Tests
     /// The melee weapons' abilities, one case per ability their classes give.
     public class WeaponRulesTests : BoosterWeaponTest
     {
-        private static void RunWith(EquipmentInfo weapon)
+        private static void RunWith(System.Func<EquipmentInfo> weapon)
         {
             StartGame();
-            EquipWeapon(weapon);
+            EquipWeapon(weapon());
             PressStart();
         }
 
         [Fact]
         public void FryingPan_TapMakesTheRunnerInvincible()
         {
-            RunWith(GameScenes.FryingPanInfo);
+            RunWith(() => GameScenes.FryingPanInfo);
             KillZombies(3);
             Tap();
             Meet(ZombieAhead(1f));
@@ -35,7 +35,7 @@ namespace Game.Tests
         [Fact]
         public void Lollipop_TapFreezesTheZombies()
         {
-            RunWith(GameScenes.LollipopInfo);
+            RunWith(() => GameScenes.LollipopInfo);
             var zombie = ZombieAhead(20f);
             KillZombies(3);
             Tap();
@@ -49,7 +49,7 @@ namespace Game.Tests
         [InlineData(nameof(GameScenes.ScytheInfo), 3, false)]
         public void PixelSwordKillsAllZombies_ScytheThoseNearby(string weapon, int kills, bool farKilled)
         {
-            RunWith((EquipmentInfo)typeof(GameScenes).GetField(weapon).GetValue(null));
+            RunWith(() => (EquipmentInfo)typeof(GameScenes).GetField(weapon).GetValue(null));
             KillZombies(kills);
             var near = ZombieAhead(5f);
             var far = ZombieAhead(25f);
@@ -61,7 +61,7 @@ namespace Game.Tests
         [Fact]
         public void Shield_KillsMakeTheRunnerInvincible()
         {
-            RunWith(GameScenes.ShieldInfo);
+            RunWith(() => GameScenes.ShieldInfo);
             KillZombies(1);
             Assert.False(GameScenes.Runner.IsInvincible);
             KillZombies(1);
@@ -71,7 +71,7 @@ namespace Game.Tests
         [Fact]
         public void Shovel_EveryFifthCoinGivesOneMore()
         {
-            RunWith(GameScenes.ShovelInfo);
+            RunWith(() => GameScenes.ShovelInfo);
             for (int i = 0; i < 5; i++)
             {
                 Touch(GameScenes.CoinPrefab.Spawn(GameScenes.Runner.transform.position));
@@ -83,14 +83,14 @@ namespace Game.Tests
         [Fact]
         public void Machete_AddsALife()
         {
-            RunWith(GameScenes.MacheteInfo);
+            RunWith(() => GameScenes.MacheteInfo);
             Assert.Equal(4, GameScenes.Runner.NumberOfLives);
         }
 
         [Fact]
         public void Katana_TapOnlyEmptiesTheCounter()
         {
-            RunWith(GameScenes.KatanaInfo);
+            RunWith(() => GameScenes.KatanaInfo);
             KillZombies(2);
             Assert.Equal(0f, GameScenes.SkillFill.fillAmount);
             Tap();
