@@ -25,7 +25,8 @@ namespace Example
         public static void BuildGame()
         {
             var root = Root("Game");
-            Go("AudioManager", root).AddComponent<AudioManager>().Set("_source", Go("Source", root).AddComponent<AudioSource>());
+            SoundSource = Go("Source", root).AddComponent<AudioSource>();
+            Go("AudioManager", root).AddComponent<AudioManager>().Set("_source", SoundSource);
             Go("TouchDetector", root).AddComponent<TouchDetector>();
             Shop = Go("Shop", root).AddComponent<Shop>()
                 .Set("availableEquipment", new List<Synovik.Meta.Equipment.EquipmentInfo>(Equipment))

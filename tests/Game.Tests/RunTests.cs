@@ -88,6 +88,11 @@ namespace Game.Tests
             Assert.InRange(Manager.DifficultyCoefficent, 0.12f, 0.13f);
             Assert.Equal(Manager.CurrentRunDuration / 120f, Manager.DifficultyCoefficent, 4);
             Assert.Equal(10f + Manager.DifficultyCoefficent * 5f, Runner.CurrentSpeed, 4);
+
+            // The camera has moved behind the runner and follows it; the skin's step event plays its step sound.
+            Assert.True(Vector3.Distance(Runner.transform.position + new Vector3(0, 4, -6), Runner.CameraController.transform.position) < 0.5f);
+            Runner.CurrentSkin.SendMessage("OnStep");
+            Assert.Same(Runner.CurrentSkin.SkinSounds.StepSound, SoundSource.PlayedClips.Last());
             Assert.Empty(Debug.LoggedErrors);
         }
 
