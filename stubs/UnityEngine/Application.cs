@@ -120,7 +120,6 @@ namespace UnityEngine
     {
         public static string version { get; set; } = "1.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor => false;
         public static string lastOpenedURL { get; private set; }
 
         public static string persistentDataPath

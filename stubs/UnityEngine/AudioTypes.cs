@@ -20,17 +20,13 @@ namespace UnityEngine
     {
         [SerializeField] private AudioClip m_Clip;
         [SerializeField] private float m_Volume = 1f;
-        [SerializeField] private float m_Pitch = 1f;
         [SerializeField] private bool m_Loop;
-        [SerializeField] private bool m_Mute;
         [NonSerialized] private List<AudioClip> _played;
         [NonSerialized] private bool _isPlaying;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Math.Clamp(value, 0f, 1f); }
-        public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool isPlaying => _isPlaying;
         public IReadOnlyList<AudioClip> PlayedClips => _played ?? (IReadOnlyList<AudioClip>)Array.Empty<AudioClip>();
 

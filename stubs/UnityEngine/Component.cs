@@ -72,7 +72,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => PlayerLoop.StopCoroutines(this, c => c == routine);
         public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutines(this, c => routine != null && c.routine == routine);
         public void StopCoroutine(string methodName) => PlayerLoop.StopCoroutines(this, c => c.methodName == methodName);
-        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this, c => true);
 
         public void Invoke(string methodName, float time) => PlayerLoop.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => PlayerLoop.AddInvoke(this, methodName, time, repeatRate);

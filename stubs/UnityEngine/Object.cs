@@ -33,8 +33,6 @@ namespace UnityEngine
             PlayerLoop.QueueDestroy(obj, t);
         }
 
-        public static void DontDestroyOnLoad(Object target) { }
-
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (var component in PlayerLoop.Components)

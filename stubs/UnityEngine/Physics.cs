@@ -30,7 +30,6 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public bool isGrounded { get; set; }
 
         public void Move(Vector3 motion) => transform.position += motion;
     }
@@ -59,9 +58,6 @@ namespace UnityEngine
             if (ignore) ignoredLayerPairs.Add(pair);
             else ignoredLayerPairs.Remove(pair);
         }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) =>
-            ignoredLayerPairs.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
             Raycast(origin, direction, out _, maxDistance, layerMask);

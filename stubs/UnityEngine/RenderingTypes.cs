@@ -73,15 +73,12 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
         [NonSerialized] private bool _isPlaying;
-        [NonSerialized] private int _playCount;
 
         public bool isPlaying => _isPlaying;
-        public int PlayCount => _playCount;
 
         public void Play(bool withChildren = true)
         {
             _isPlaying = true;
-            _playCount++;
         }
 
         public void Stop(bool withChildren = true) => _isPlaying = false;
@@ -91,29 +88,21 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Speed = 1f;
         [NonSerialized] private List<string> _played;
-        [NonSerialized] private List<string> _triggersSet;
-        [NonSerialized] private List<string> _triggersReset;
         [NonSerialized] private Dictionary<string, object> _parameters;
 
         public float speed { get => m_Speed; set => m_Speed = value; }
         public string LastPlayed => _played == null || _played.Count == 0 ? null : _played[_played.Count - 1];
         public IReadOnlyList<string> PlayedStates => _played ?? (IReadOnlyList<string>)Array.Empty<string>();
-        public IReadOnlyList<string> TriggersSet => _triggersSet ?? (IReadOnlyList<string>)Array.Empty<string>();
-        public IReadOnlyList<string> TriggersReset => _triggersReset ?? (IReadOnlyList<string>)Array.Empty<string>();
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             (_played ??= new List<string>()).Add(stateName);
         }
 
-        public void SetTrigger(string name) => (_triggersSet ??= new List<string>()).Add(name);
-        public void ResetTrigger(string name) => (_triggersReset ??= new List<string>()).Add(name);
-        public void SetBool(string name, bool value) => Set(name, value);
+        public void SetTrigger(string name) => Set(name, true);
+        public void ResetTrigger(string name) => Set(name, false);
         public void SetFloat(string name, float value) => Set(name, value);
-        public void SetInteger(string name, int value) => Set(name, value);
-        public bool GetBool(string name) => Get(name) is bool v && v;
         public float GetFloat(string name) => Get(name) is float v ? v : 0f;
-        public int GetInteger(string name) => Get(name) is int v ? v : 0;
 
         private void Set(string name, object value) => (_parameters ??= new Dictionary<string, object>())[name] = value;
         private object Get(string name) => _parameters != null && _parameters.TryGetValue(name, out object v) ? v : null;

@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public bool isDone { get; private set; }
         public float progress { get; private set; }
-        public bool allowSceneActivation { get; set; } = true;
 
         internal void Complete()
         {

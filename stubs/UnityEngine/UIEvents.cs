@@ -23,11 +23,6 @@ namespace UnityEngine.Events
             _calls?.RemoveAll(c => c.Equals(call));
         }
 
-        public void RemoveAllListeners()
-        {
-            _calls?.Clear();
-        }
-
         protected Delegate[] Calls()
         {
             return _calls == null ? Array.Empty<Delegate>() : _calls.ToArray();
