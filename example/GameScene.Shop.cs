@@ -22,7 +22,7 @@ namespace Example
     public static partial class GameScenes
     {
         public static UIScreen ShopScreen, SkinsScreen, WeaponsScreen, DailyRewardScreen;
-        public static Button ShopButton, SkinsButton, WeaponsButton, DailyRewardButton, ShopBack, SkinsBack, WeaponsBack, DailyRewardBack;
+        public static Button ShopButton, SkinsButton, WeaponsButton, DailyRewardButton, SkinsBack, DailyRewardBack;
         public static Button ShopItemsNav, ShopBoostersNav, ShopCurrencyNav, ShopWeaponsNav, ShopSkinsNav;
         public static GameObject ShopItemsPage, ShopBoostersPage, ShopCurrencyPage;
         public static Transform ShopItemsParent, ShopBoostersParent;
@@ -59,9 +59,9 @@ namespace Example
             Extensions(MainScreen, Transition(ShopButton, ShopScreen), Transition(SkinsButton, SkinsScreen),
                 Transition(WeaponsButton, WeaponsScreen), Transition(DailyRewardButton, DailyRewardScreen));
 
-            ShopBack = Back(ShopScreen);
+            Back(ShopScreen);
             SkinsBack = Back(SkinsScreen);
-            WeaponsBack = Back(WeaponsScreen);
+            Back(WeaponsScreen);
             DailyRewardBack = Back(DailyRewardScreen);
 
             BuildShop();
