@@ -76,6 +76,12 @@ namespace Game.Tests
             Assert.False(ManagerSingleton<PlayerDataManager>.Instance.TutorialPassed);
             Assert.Equal(corrupt, Debug.Logged.Any(m => m.Contains("Load failed")));
             Assert.Same(GameScenes.MainScreen, GameScenes.UI.CurrentScreen);
+
+            ManagerSingleton<PlayerDataManager>.Instance.Gold = 321;
+            UnityHost.Quit();
+            NewProcess();
+            StartGame();
+            Assert.Equal(321, ManagerSingleton<PlayerDataManager>.Instance.Gold);
         }
     }
 }

@@ -93,9 +93,8 @@ namespace Synovik.Meta.SaveSystem
                     else stream = File.OpenRead(BinarySavePath);
 
                     var formatter = new BinaryFormatter();
-                    var newManager = stream.Length > 0 ? formatter.Deserialize(stream) as SaveManager : null;
-
-                    stream.Close();
+                    SaveManager newManager;
+                    using (stream) newManager = stream.Length > 0 ? formatter.Deserialize(stream) as SaveManager : null;
 
                     UpdateInstances(newManager);
 
