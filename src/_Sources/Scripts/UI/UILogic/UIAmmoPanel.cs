@@ -19,6 +19,12 @@ namespace Synovik.UI.UILogic
 
         [SerializeField] private UIPLBonusPanel _bonusPanel;
 
+        public override void Init(UIScreen screen)
+        {
+            base.Init(screen);
+            GameManager.PlayerCharacter.WeaponAimer.OnSetActiveState += ShowPanel;
+        }
+
         public override void Show()
         {
             SetupBullets();
@@ -44,6 +50,7 @@ namespace Synovik.UI.UILogic
 
             UpdateBulletsAmount();
 
+            GameManager.PlayerCharacter.CurrentRangeWeapon.AmountOfBulletsChanged -= UpdateBulletsAmount;
             GameManager.PlayerCharacter.CurrentRangeWeapon.AmountOfBulletsChanged += UpdateBulletsAmount;
         }
 
