@@ -128,6 +128,7 @@ namespace Game.Tests
             Assert.NotEqual(before, Effects());
             Assert.Equal(1, Stats.BoostersFound);
             Assert.False(pickUp.gameObject.activeSelf);
+            Assert.DoesNotContain(GameManager.WorldGenerator.GeneratedChunks, chunk => chunk.ParentedPickUpBoosters.Contains(pickUp));
 
             UnityHost.Run(11f);
             Assert.Equal(1, GameManager.GameStatistics.CoinIncomeRate);
@@ -174,9 +175,9 @@ namespace Game.Tests
             Assert.Equal(GameScenes.Gun, gun.EquipmentData);
             Assert.Equal(10, gun.AvailableAmmo);
             Assert.Equal("Show", GameScenes.TapToShootHint.GetComponent<Animator>().LastPlayed);
-            UnityHost.Run(3f);
             Assert.True(GameScenes.BulletsContainer.activeSelf);
             Assert.Equal("x10", GameScenes.BulletsText.text);
+            UnityHost.Run(3f);
 
             var zombie = ZombieAhead(10f);
             Tap();
@@ -262,6 +263,7 @@ namespace Game.Tests
             RunTo(prize);
             Touch(prize);
             Assert.False(prize.gameObject.activeSelf);
+            Assert.DoesNotContain(GameManager.WorldGenerator.GeneratedChunks, chunk => chunk.ParentedDailyPrizes.Contains(prize));
             Assert.Equal(1, ManagerSingleton<ShopDataManager>.Instance.CurrentDailyPrizeCounter);
             Assert.True(GameScenes.DailyPrizeBox.activeSelf);
             Assert.Equal("1/3", GameScenes.DailyPrizeAmount.text);

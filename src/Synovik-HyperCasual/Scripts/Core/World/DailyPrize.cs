@@ -23,6 +23,7 @@ namespace Synovik.Core.Props {
         private void OnTriggerEnter(Collider other) {
             if (other.GetComponent<RunnerCharacter>() != null) {
                 FindObjectOfType<Shop>().DailyRewards.RegisterDailyPrize();
+                GameManager.WorldGenerator.GeneratedChunks.ForEach(chunk => chunk.ParentedDailyPrizes.Remove(this));
                 Destroy();
             }
         }

@@ -23,6 +23,7 @@ namespace Synovik.Core.Props {
             if (character != null) {
                 booster.Activate(character);
                 GameManager.GameStatistics.BoosterFound();
+                GameManager.WorldGenerator.GeneratedChunks.ForEach(chunk => chunk.ParentedPickUpBoosters.Remove(this));
                 Destroy();
             }
         }
