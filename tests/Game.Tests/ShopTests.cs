@@ -328,18 +328,35 @@ namespace Game.Tests
             Assert.Equal(300, Player.Gold);
         }
 
+        /// A day played without claiming, then the next day: today's tile shows Today and pays once.
         [Fact]
-        public void ShopDailyRewardStartsOverAfterDay7()
+        public void ShopDailyRewardAfterAnUnclaimedDayPaysTodayOnce()
+        {
+            StartGame();
+            NextDay();
+            PickDailyPrizes(3);
+            OpenDailyRewards();
+            Assert.Equal("Today", ChildTmp(DailyRewardDays[1], "Day"));
+            Click(DayButton(2));
+            Click(DayButton(2));
+            Assert.Equal(200, Player.Gold);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ShopDailyRewardStartsOverAfterDay7(bool day7Claimed)
         {
             StartGame();
             for (int day = 1; day <= 7; day++)
             {
                 if (day > 1) NextDay();
+                if (day == 7 && !day7Claimed) continue;
                 PickDailyPrizes(3);
                 OpenDailyRewards();
                 Click(DayButton(day));
             }
-            Assert.Equal(2100 + 20, Player.Gold + Player.Diamonds);
+            Assert.Equal(day7Claimed ? 2100 + 20 : 2100, Player.Gold + Player.Diamonds);
 
             NextDay();
             PickDailyPrizes(3);

@@ -37,6 +37,12 @@ namespace Synovik.Meta.Data
                 CurrentRewardDay++;
             }
 
+            if (CurrentRewardDay >= 7)
+            {
+                LastReceivedRewardDay = -1;
+                CurrentRewardDay = 0;
+            }
+
             if (CurrentDailyPrizeDay < StatisticsDataManager.Instance.LastEntryDay)
             {
                 CurrentDailyPrizeDay = StatisticsDataManager.Instance.LastEntryDay;
@@ -47,13 +53,7 @@ namespace Synovik.Meta.Data
         public void RegisterRewardRecieve()
         {
             LastReceivedRewardActualDay = StatisticsDataManager.Instance.LastEntryDay;
-            LastReceivedRewardDay++;
-
-            if (CurrentRewardDay >= 6)
-            {
-                LastReceivedRewardDay = -1;
-                CurrentRewardDay = -1;
-            }
+            LastReceivedRewardDay = CurrentRewardDay;
         }
 
         public void RegisterDailyPrize()

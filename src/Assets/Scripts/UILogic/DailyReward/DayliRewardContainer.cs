@@ -70,7 +70,7 @@ namespace DefaultNamespace.DailyReward
                 return;
             }
 
-            if (Controller.Shop.DailyRewards.LastRecievedDay == _id - 1 && Controller.Shop.DailyRewards.HasReward)
+            if (Controller.Shop.DailyRewards.CurrentDay == _id && Controller.Shop.DailyRewards.HasReward)
             {
                 _fade.gameObject.SetActive(false);
                 _collectImage.sprite = Controller.TodayBtn;
