@@ -215,6 +215,8 @@ namespace Game.Tests
             GameScenes.EventRewardButton.onClick.Invoke();
 
             Assert.Equal(320, Player.Gold);
+            Assert.Same(GameScenes.RewardScreen, GameScenes.RewardsUI.CurrentScreen);
+            Assert.Equal("x 300", GameScenes.RewardGoldText.text);
             Assert.False(Tasks.CanGetRewardForCurrentEvent);
             Assert.Empty(Debug.LoggedErrors);
         }

@@ -50,6 +50,7 @@ namespace UILogic.Rewards
 
 		public void RegisterReward(Reward reward)
 		{
+			RegisterReward(reward.Gold, reward.Diamonds);
 		}
 
 		public override void UpdateUI()
