@@ -33,7 +33,6 @@ namespace Synovik.Core.Character
         public void SetAvailableInputs(InputDirection inputDirection, Object sender)
         {
             availableInputs = inputDirection;
-            Debug.Log($"Available inputs: {inputDirection} (set by {sender})", sender);
         }
 
         private void OnSwipeDetected(SwipeData swipe)

@@ -9,12 +9,6 @@ namespace PG.LanguageSystem
         [SerializeField] private string english;
         [SerializeField] private string russian;
 
-        public LanguageData(string english, string russian)
-        {
-            this.english = english;
-            this.russian = russian;
-        }
-
         public string CurrentText => LanguageManager.CurrentLanguage == LanguageEnum.Russian ? russian : english;
     }
 }
