@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using Synovik.Core.Character.Boosters;
 using Synovik.Core.Props;
-using Synovik.Meta.Data;
 using Synovik.UI;
 using Synovik.UI.UICore;
 using Synovik.UI.UILogic.Subcore2;

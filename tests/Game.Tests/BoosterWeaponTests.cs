@@ -3,7 +3,6 @@ using System.Linq;
 using Example;
 using Synovik.Core;
 using Synovik.Core.Character.Boosters;
-using Synovik.Core.Character.Weapons;
 using Synovik.Core.Props;
 using Synovik.Core.Props.Enemies;
 using Synovik.Meta.Data;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Example;
-using PG.ObjectPooling;
 using PG.Timespan;
 using Synovik.Meta.Chests;
 using Synovik.Meta.Data;

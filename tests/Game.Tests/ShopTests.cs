@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Synovik.Core.Props;
 using Synovik.Meta.Data;
 using Synovik.Meta.Equipment;
 using UILogic;

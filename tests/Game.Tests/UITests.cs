@@ -1,5 +1,4 @@
 using System.Linq;
-using Example;
 using PG.LanguageSystem;
 using Synovik.Meta.Data;
 using UILogic;
