@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)timeAsDouble;
-        public static float unscaledTime => (float)unscaledTimeAsDouble;
         public static float timeScale { get; set; } = 1f;
         internal static int frameCount { get; private set; }
 
@@ -118,7 +117,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string version { get; set; } = "1.0";
+        public static string version { get; } = "1.0";
         public static int targetFrameRate { get; set; } = -1;
         public static string lastOpenedURL { get; private set; }
 
@@ -137,7 +136,6 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            version = "1.0";
             targetFrameRate = -1;
             lastOpenedURL = null;
         }

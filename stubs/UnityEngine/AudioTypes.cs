@@ -20,13 +20,11 @@ namespace UnityEngine
     {
         [SerializeField] private AudioClip m_Clip;
         [SerializeField] private float m_Volume = 1f;
-        [SerializeField] private bool m_Loop;
         [NonSerialized] private List<AudioClip> _played;
         [NonSerialized] private bool _isPlaying;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Math.Clamp(value, 0f, 1f); }
-        public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool isPlaying => _isPlaying;
         public IReadOnlyList<AudioClip> PlayedClips => _played ?? (IReadOnlyList<AudioClip>)Array.Empty<AudioClip>();
 
@@ -45,7 +43,5 @@ namespace UnityEngine
         }
 
         public void Stop() => _isPlaying = false;
-
-        public void Pause() => _isPlaying = false;
     }
 }

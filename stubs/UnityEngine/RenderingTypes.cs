@@ -26,31 +26,23 @@ namespace UnityEngine
             return id;
         }
 
-        public static Shader Find(string name) => new Shader { name = name };
-
         internal static string NameOf(int id) => id >= 0 && id < _names.Count ? _names[id] : "#" + id;
     }
 
     public class Material : Object
     {
-        [SerializeField] private Shader m_Shader;
         [NonSerialized] private Dictionary<string, float> _floats;
         [NonSerialized] private Dictionary<string, Color> _colors;
 
-        public Material(Shader shader)
-        {
-            m_Shader = shader;
-        }
+        public Material(Shader shader) { }
 
         public Material(Material source)
         {
-            m_Shader = source.m_Shader;
             name = source.name;
             if (source._floats != null) _floats = new Dictionary<string, float>(source._floats);
             if (source._colors != null) _colors = new Dictionary<string, Color>(source._colors);
         }
 
-        public Shader shader { get => m_Shader; set => m_Shader = value; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 
         public void SetFloat(string name, float value) => (_floats ??= new Dictionary<string, float>())[name] = value;
@@ -86,11 +78,9 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        [SerializeField] private float m_Speed = 1f;
         [NonSerialized] private List<string> _played;
         [NonSerialized] private Dictionary<string, object> _parameters;
 
-        public float speed { get => m_Speed; set => m_Speed = value; }
         public string LastPlayed => _played == null || _played.Count == 0 ? null : _played[_played.Count - 1];
         public IReadOnlyList<string> PlayedStates => _played ?? (IReadOnlyList<string>)Array.Empty<string>();
 
@@ -121,10 +111,6 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static int UnloadUnusedAssetsCount { get; private set; }
-
-        public static void UnloadUnusedAssets() => UnloadUnusedAssetsCount++;
-
-        internal static void ResetState() => UnloadUnusedAssetsCount = 0;
+        public static void UnloadUnusedAssets() { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the ad plug-in's Advertisements and Unity Analytics: no ad is shown and nothing is sent; calls are recorded.
+// Stand-in for the ad plug-in's Advertisements and Unity Analytics: no ad is shown and nothing is sent; ads shown are counted.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -24,15 +24,6 @@ namespace UnityEngine.Analytics
 {
     public static class Analytics
     {
-        private static readonly List<(string Name, IDictionary<string, object> Data)> _events = new List<(string Name, IDictionary<string, object> Data)>();
-
-        public static IReadOnlyList<(string Name, IDictionary<string, object> Data)> RecordedEvents => _events;
-
-        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
-        {
-            _events.Add((customEventName, eventData));
-        }
-
-        internal static void ResetState() => _events.Clear();
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData) { }
     }
 }

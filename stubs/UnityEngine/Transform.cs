@@ -153,7 +153,6 @@ namespace UnityEngine
     {
         internal RectTransform() { }
 
-        public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; }
         public Rect rect => new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y);
 
@@ -162,7 +161,6 @@ namespace UnityEngine
             base.CopyLocalFrom(source);
             if (source is RectTransform rectSource)
             {
-                anchoredPosition = rectSource.anchoredPosition;
                 sizeDelta = rectSource.sizeDelta;
             }
         }

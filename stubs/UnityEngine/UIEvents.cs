@@ -18,11 +18,6 @@ namespace UnityEngine.Events
             (_calls ??= new List<Delegate>()).Add(call);
         }
 
-        protected void RemoveCall(Delegate call)
-        {
-            _calls?.RemoveAll(c => c.Equals(call));
-        }
-
         protected Delegate[] Calls()
         {
             return _calls == null ? Array.Empty<Delegate>() : _calls.ToArray();
@@ -33,7 +28,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
 
         public void Invoke()
         {
@@ -45,7 +39,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
 
         public void Invoke(T0 arg0)
         {
@@ -83,8 +76,5 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
+    public class EventSystem : UIBehaviour { }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's own state between runs: resets the recorded state of the UI, rendering, audio and ad stand-ins.
+// Stand-in for the engine's own state between runs: resets the recorded state of the quality-settings and ad stand-ins.
 namespace UnityEngine
 {
     internal static class StandInResets
@@ -6,10 +6,7 @@ namespace UnityEngine
         internal static void ResetAll()
         {
             Advertisements.ResetState();
-            Analytics.Analytics.ResetState();
             QualitySettings.ResetState();
-            Resources.ResetState();
-            EventSystems.EventSystem.current = null;
         }
     }
 }

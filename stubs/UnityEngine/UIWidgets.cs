@@ -25,18 +25,11 @@ namespace UnityEngine
         }
 
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
 
         public bool interactable
         {
             get => m_Interactable;
             set => m_Interactable = value;
-        }
-
-        public bool blocksRaycasts
-        {
-            get => m_BlocksRaycasts;
-            set => m_BlocksRaycasts = value;
         }
     }
 }
@@ -46,18 +39,11 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         public virtual Color color
         {
             get => m_Color;
             set => m_Color = value;
-        }
-
-        public virtual bool raycastTarget
-        {
-            get => m_RaycastTarget;
-            set => m_RaycastTarget = value;
         }
     }
 

@@ -111,17 +111,6 @@ namespace UnityEngine
             }
         }
 
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_Keys.Count && m_Keys[index].time < key.time) index++;
-            if (index < m_Keys.Count && m_Keys[index].time == key.time) return -1;
-            m_Keys.Insert(index, key);
-            return index;
-        }
-
         public float Evaluate(float time)
         {
             if (m_Keys.Count == 0) return 0f;
