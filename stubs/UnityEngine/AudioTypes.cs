@@ -18,22 +18,13 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        [SerializeField] private AudioClip m_Clip;
         [SerializeField] private float m_Volume = 1f;
         [NonSerialized] private List<AudioClip> _played;
         [NonSerialized] private bool _isPlaying;
 
-        public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Math.Clamp(value, 0f, 1f); }
         public bool isPlaying => _isPlaying;
         public IReadOnlyList<AudioClip> PlayedClips => _played ?? (IReadOnlyList<AudioClip>)Array.Empty<AudioClip>();
-
-        public void Play()
-        {
-            if (m_Clip == null) return;
-            (_played ??= new List<AudioClip>()).Add(m_Clip);
-            _isPlaying = true;
-        }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
