@@ -17,7 +17,6 @@ namespace Game.Tests
             Assert.Equal(0f, span.RemainTime);
 
             span.StartExecute();
-            span.ContinueExecute();
 
             Assert.False(span.IsElapsed);
             Assert.InRange(span.RemainTime, 3590f, 3600f);

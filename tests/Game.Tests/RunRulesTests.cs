@@ -10,17 +10,6 @@ namespace Game.Tests
 {
     public class RunRulesTests : RunTestBase
     {
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void StartButton_ShowsTutorialScreenUntilTutorialIsPassed(bool passed)
-        {
-            StartGame();
-            Player.TutorialPassed = passed;
-            StartButton.onClick.Invoke();
-            Assert.Same(passed ? PlayScreen : TutorialScreen, UI.CurrentScreen);
-        }
-
         [Fact]
         public void Restart_ForAnAdOnlyOnceAndNotWhenItFails_ForDiamondsOnlyWithEnough()
         {

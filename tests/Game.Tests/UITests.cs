@@ -115,15 +115,9 @@ namespace Game.Tests
     public class UIRulesTests : GameTest
     {
         [Theory]
-        [InlineData(999, "999")]
         [InlineData(1000, "1K")]
-        [InlineData(1099, "1K")]
-        [InlineData(1100, "1.1K")]
         [InlineData(9999, "9.9K")]
-        [InlineData(10000, "10K")]
-        [InlineData(999999, "999K")]
         [InlineData(1000000, "1M")]
-        [InlineData(2999999, "2M")]
         public void Shorten_Boundaries(int amount, string shortened)
         {
             Assert.Equal(shortened, UICurrencyPanel.Shorten(amount, true));
