@@ -10,7 +10,6 @@ using Synovik.Meta.Equipment;
 using Synovik.UI.UILogic;
 using UIC;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -18,31 +17,17 @@ namespace Game.Tests
     /// What the run's boosters, weapons, tutorial, turns and daily prizes tests share.
     public abstract class BoosterWeaponTest : GameTest
     {
-        protected static PlayerDataManager Player => ManagerSingleton<PlayerDataManager>.Instance;
-        protected static StatisticsDataManager Stats => ManagerSingleton<StatisticsDataManager>.Instance;
-
-        /// Runs frames until the condition holds (false if it never does within the time).
-        protected static bool RunUntil(Func<bool> condition, float seconds = 60f)
-        {
-            for (float t = 0; t < seconds; t += 1f / 60f)
-            {
-                if (condition()) return true;
-                UnityHost.Frame();
-            }
-            return condition();
-        }
-
         /// Runs until the runner has come within a metre of the object ahead of it.
         protected static void RunTo(Component target) =>
-            Assert.True(RunUntil(() => Vector3.Dot(target.transform.position - GameScenes.Runner.transform.position,
-                GameScenes.Runner.transform.forward) < 1f));
+            RunUntil(() => Vector3.Dot(target.transform.position - GameScenes.Runner.transform.position,
+                GameScenes.Runner.transform.forward) < 1f);
 
         /// The first active object of that kind on the generated chunks, once the world has spawned one.
         protected static T Spawned<T>(Func<Synovik.Core.World.Chunk, System.Collections.Generic.IEnumerable<T>> props) where T : Component
         {
             T found = null;
-            Assert.True(RunUntil(() => (found = GameManager.WorldGenerator.GeneratedChunks.SelectMany(props)
-                .FirstOrDefault(prop => prop != null && prop.gameObject.activeInHierarchy)) != null, 120f));
+            RunUntil(() => (found = GameManager.WorldGenerator.GeneratedChunks.SelectMany(props)
+                .FirstOrDefault(prop => prop != null && prop.gameObject.activeInHierarchy)) != null, 120f);
             return found;
         }
 
@@ -91,8 +76,6 @@ namespace Game.Tests
             return $"{runner.CoinMagnet.IsMagnet} {GameManager.GameStatistics.CoinIncomeRate} {GameManager.GameStatistics.RatingIncomeRate} " +
                    $"{runner.NumberOfLives} {runner.IsInvincible} {runner.CurrentRangeWeapon != null}";
         }
-
-        protected static void Click(Button button) => button.OnPointerClick(null);
 
         protected static UIBoosterCotainer BoosterContainer(Booster booster) =>
             GameScenes.BoosterPanel.GetComponentsInChildren<UIBoosterCotainer>()[GameScenes.Shop.AvailableBoosters.IndexOf(booster)];

@@ -52,6 +52,23 @@ namespace Game.Tests
             }
         }
 
+        protected static PlayerDataManager Player => ManagerSingleton<PlayerDataManager>.Instance;
+        protected static StatisticsDataManager Stats => ManagerSingleton<StatisticsDataManager>.Instance;
+
+        /// Runs frames until the condition holds, for at most that many seconds of game time.
+        protected static void RunUntil(Func<bool> condition, float seconds = 60f)
+        {
+            for (float t = 0; t < seconds && !condition(); t += 1f / 60f) UnityHost.Frame();
+            Assert.True(condition());
+        }
+
+        /// A player's click: only a live, interactable button reacts.
+        protected static void Click(UnityEngine.UI.Button button)
+        {
+            button.OnPointerClick(null);
+            UnityHost.Frame();
+        }
+
         /// Starts the program as the example does: the loader scene, then frames until "ProdGame" is built.
         protected static void StartGame()
         {

@@ -17,9 +17,7 @@ namespace Game.Tests
 {
     public class RewardTests : GameTest
     {
-        private static PlayerDataManager Player => ManagerSingleton<PlayerDataManager>.Instance;
         private static ShopDataManager ShopData => ManagerSingleton<ShopDataManager>.Instance;
-        private static StatisticsDataManager Stats => ManagerSingleton<StatisticsDataManager>.Instance;
         private static TasksDataManager Tasks => ManagerSingleton<TasksDataManager>.Instance;
 
         /// Wall-clock time passes for a running span.

@@ -7,7 +7,6 @@ using Synovik.Core.Props;
 using Synovik.Core.Props.Enemies;
 using Synovik.Core.Props.Obstacles;
 using Synovik.Core.World;
-using Synovik.Meta.Data;
 using UnityEngine;
 using Xunit;
 using static Example.GameScenes;
@@ -21,20 +20,12 @@ namespace Game.Tests
     {
         protected RunTestBase() => Random.InitState(5);
 
-        protected static PlayerDataManager Player => ManagerSingleton<PlayerDataManager>.Instance;
-        protected static StatisticsDataManager Stats => ManagerSingleton<StatisticsDataManager>.Instance;
         protected static GameStatistics RunStats => Manager.GameStatistics;
 
         /// A chunk of that prefab that the world has spawned ahead of the runner, within the distance.
         protected static Chunk Ahead(string prefab, float within = 100f, Func<Chunk, bool> ready = null) =>
             Manager.WorldGenerator.GeneratedChunks.LastOrDefault(c => c.name == prefab + "(Clone)" && (ready == null || ready(c)) &&
                 c.StartGlobalPosition.z > Runner.transform.position.z && c.StartGlobalPosition.z < Runner.transform.position.z + within);
-
-        protected static void RunUntil(Func<bool> condition)
-        {
-            for (int i = 0; i < 3600 && !condition(); i++) UnityHost.Frame();
-            Assert.True(condition());
-        }
 
         /// Runs until such a chunk is ahead and the runner can be hurt.
         protected static Chunk NextChunk(string prefab, float within = 100f, Func<Chunk, bool> ready = null)

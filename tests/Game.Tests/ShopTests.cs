@@ -12,17 +12,9 @@ namespace Game.Tests
 {
     public abstract class ShopTest : GameTest
     {
-        protected static PlayerDataManager Player => ManagerSingleton<PlayerDataManager>.Instance;
         protected static ShopDataManager ShopData => ManagerSingleton<ShopDataManager>.Instance;
 
         private int _day;
-
-        /// A player's click: only a live, interactable button reacts.
-        protected static void Click(Button button)
-        {
-            button.OnPointerClick(null);
-            UnityHost.Frame();
-        }
 
         protected static Button ChildButton(Component c, string name = "Buy") =>
             c.GetComponentsInChildren<Button>(true).First(b => b.name == name);
