@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Assets.Scripts.PG.Services.Adverb;
 using Synovik.Meta;
 using Synovik.Meta.Chests;
 using Synovik.Meta.Tasks;
@@ -70,11 +69,11 @@ namespace Example
             for (int i = 0; i < FreeRewardBoxes.Length; i++)
             {
                 var button = Widget<Button>(FreeRewardScreen, "Box" + i);
-                var box = button.gameObject.AddComponent<UIFreeRewardBox>().Set("_button", button.gameObject.AddComponent<Image>())
+                FreeRewardBoxes[i] = button.gameObject.AddComponent<UIFreeRewardBox>().Set("_adButton", button)
+                    .Set("_button", button.gameObject.AddComponent<Image>())
                     .Set("_icon", Widget<Image>(button, "Icon")).Set("_rewardIcon", Widget<Image>(button, "RewardIcon"))
                     .Set("_amount", Widget<TextMeshProUGUI>(button, "Amount")).Set("_fade", Go("Fade", button.gameObject))
                     .Set("_completed", Go("Completed", button.gameObject)).Set("_uncompleted", Go("Uncompleted", button.gameObject));
-                FreeRewardBoxes[i] = AdButton(box, button);
             }
             freeRewards.Set("_boxes", FreeRewardBoxes).Set("_shop", Shop).Set("_fadenButton", new Sprite())
                 .Set("_unFadenButton", new Sprite()).Set("_iconFaden", new Color(0.5f, 0.5f, 0.5f, 1f)).Set("_iconUnFaden", Color.white)
@@ -103,7 +102,7 @@ namespace Example
                 .Set("_adSpinButtonData", FadeData(AdSpinButton)).Set("_crystalsSpinButtonData", FadeData(DiamondSpinButton))
                 .Set("_activeBtn", new Sprite()).Set("_inactiveBtn", new Sprite()).Set("_buttonsFade", 0.5f)
                 .Set("_tryUrLuck", Text("Try your luck!", "Испытай удачу!"));
-            AdButton(AdSpinButton.gameObject.AddComponent<LotteryAdverb>().Set("_wheel", wheel), AdSpinButton);
+            AdSpinButton.gameObject.AddComponent<LotteryAdverb>().Set("_wheel", wheel).Set("_adButton", AdSpinButton);
 
             TasksList = Go("List", TasksScreen.gameObject).transform;
             var tasks = TasksScreen.gameObject.AddComponent<UITasksController>().Set("_container", RewardTaskRow<UITaskContainer>("TaskRow"))
@@ -159,13 +158,6 @@ namespace Example
             Task<DayTaskInfo>(102, "Event: kill zombies", "Событие: убей зомби", TaskInfo.TaskType.ZombiesKilled, 2, 3)
                 .Set("isEventTask", true).Set("eventID", 1).Set("prizeCurrency", TaskInfo.PrizeType.Diamonds),
         };
-
-        /// The ad button's own serialized button (a subclass may serialize another field of the same name).
-        private static T AdButton<T>(T adButton, Button button) where T : RewardAdverbButton
-        {
-            typeof(RewardAdverbButton).GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(adButton, button);
-            return adButton;
-        }
 
         private static Button RewardScreenButton(UIScreen destination)
         {

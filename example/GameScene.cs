@@ -167,7 +167,7 @@ namespace Example
                 .Set("_next", NextButton).Set("_doubleUp", DoubleUpButton);
             var highScore = HighScoreScreen.gameObject.AddComponent<HighScoreIndicator>().Set("_amount", HighScoreText).Set("_idicator", indicator);
             indicator.Set("_hs", highScore);
-            DoubleUpButton.gameObject.AddComponent<UIRewardDoubleUpBtn>().Set("_button", DoubleUpButton)
+            DoubleUpButton.gameObject.AddComponent<UIRewardDoubleUpBtn>().Set("_adButton", DoubleUpButton)
                 .Set("_controller", indicator).Set("_blockedByAd", NextButton);
             var rewardCaller = PlayScreen.gameObject.AddComponent<UIPMRewardCaller>().Set("_indicator", indicator);
 
@@ -185,7 +185,7 @@ namespace Example
                 .Set("_total", Widget<Text>(DefeatScreen, "Total")).Set("_restart", RestartButton).Set("_adRestart", AdRestartButton)
                 .Set("_exit", DefeatExitButton).Set("_waitSlider", Widget<Slider>(DefeatScreen, "Wait")).Set("_time", 5f)
                 .Set("_steps", 10).Set("_main", MainScreen).Set("_rewardCaller", rewardCaller);
-            AdRestartButton.gameObject.AddComponent<UIRebornForAdButton>().Set("_button", AdRestartButton).Set("_controller", defeat);
+            AdRestartButton.gameObject.AddComponent<UIRebornForAdButton>().Set("_adButton", AdRestartButton).Set("_controller", defeat);
 
             Extensions(MainScreen, starter);
             Extensions(PlayScreen, stats, score, pause, rewardCaller);

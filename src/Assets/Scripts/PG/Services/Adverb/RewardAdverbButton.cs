@@ -5,9 +5,9 @@ namespace Assets.Scripts.PG.Services.Adverb
 {
     public abstract class RewardAdverbButton : MonoBehaviour
     {
-        [SerializeField] private Button _button;
+        [SerializeField] private Button _adButton;
 
-        protected Button Btn => _button;
+        protected Button Btn => _adButton;
 
         private void Start()
         {
