@@ -159,11 +159,13 @@ namespace Example
                 .Set("isEventTask", true).Set("eventID", 1).Set("prizeCurrency", TaskInfo.PrizeType.Diamonds),
         };
 
+        /// The main screen's button to the reward screen, which has a Back button as the shop's screens have.
         private static Button RewardScreenButton(UIScreen destination)
         {
             var button = Widget<Button>(MainScreen, destination.name + "Button");
             Extensions(MainScreen, button.gameObject.AddComponent<UITransition>()
                 .Set("_transition", new UITransitionEntry(button).Set("_destination", destination)));
+            Back(destination);
             return button;
         }
 

@@ -95,7 +95,9 @@ namespace Example
             EventScreen = Screen(panels, "Event", panelScreens);
             Extensions(HubScreen, HubScreen.gameObject.AddComponent<UIThemathicEvent>());
             EventCloseButton = Widget<Button>(EventScreen, "Close");
+            // Closing the event returns its panel to the hub and shows the main screen, which the full-screen event hid.
             Extensions(EventScreen, EventCloseButton.gameObject.AddComponent<UIPrevScreenTransition>().Set("_button", EventCloseButton),
+                Transition(EventCloseButton, MainScreen),
                 EventScreen.gameObject.AddComponent<UICoreScreenDependentHider>().Set("_parentCore", UI)
                     .Set("_interceptableScreen", Screens.IndexOf(PlayScreen)).Set("_interceptableScreen1", Screens.IndexOf(SettingsScreen))
                     .Set("_defaultScreen", 0));
@@ -111,7 +113,8 @@ namespace Example
                     .Set("_transition", new UITransitionEntry(button).Set("_destination", EventScreen)).Set("_transitionType", kind));
             }
 
-            // The UI's audio: button clicks at the sound volume, background music at the music volume.
+            // The UI's audio: button clicks at the sound volume, background music at the music volume, started as the main
+            // screen shows.
             ClickSource = Go("UIAudio", ui).AddComponent<AudioSource>();
             var entryType = typeof(UIAudioController).GetNestedType("UIButtonAudioEntry", System.Reflection.BindingFlags.NonPublic);
             var entries = Array.CreateInstance(entryType, 1);
@@ -119,8 +122,9 @@ namespace Example
                 .Set("_clip", AudioClip.Create("Click", 4410, 1, 44100, false)), 0);
             ClickSource.gameObject.AddComponent<UIAudioController>().Set("_source", ClickSource).Set("_entrys", entries);
             MusicSource = Go("Music", ui).AddComponent<AudioSource>();
-            MusicSource.gameObject.AddComponent<UIBackgroundAudioController>().Set("_source", MusicSource)
+            var music = MusicSource.gameObject.AddComponent<UIBackgroundAudioController>().Set("_source", MusicSource)
                 .Set("_clips", new[] { AudioClip.Create("Theme", 441000, 1, 44100, false) });
+            MainScreen.OnShow.AddListener(music.Play);
 
             // A medkit that the world can hand out: one life more, beyond the lives the run starts with.
             var medkit = UnityHost.Prefab("Medkit");

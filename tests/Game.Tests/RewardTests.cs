@@ -70,7 +70,8 @@ namespace Game.Tests
             Assert.StartsWith("Next rewards in 03:59:5", GameScenes.FreeRewardTimerText.text);
 
             Pass(ShopData.AdRewardTimespan, 4 * 3600);
-            GameScenes.UI.Back();
+            Child(GameScenes.FreeRewardScreen, "Back").GetComponent<Button>().onClick.Invoke();
+            Assert.Same(GameScenes.MainScreen, GameScenes.UI.CurrentScreen);
             Open(GameScenes.FreeRewardsButton);
 
             Assert.Equal(0, GameScenes.Shop.AdReward.CurrentRewardLevel);
@@ -148,7 +149,7 @@ namespace Game.Tests
             Assert.False(Child(row, "Collect").activeSelf);
 
             AddProgress(task.DayTaskData.TaskClass, task.Target);
-            GameScenes.UI.Back();
+            Child(GameScenes.TasksScreen, "Back").GetComponent<Button>().onClick.Invoke();
             Open(GameScenes.TasksButton);
             Assert.True(Child(row, "Collect").activeSelf);
             var (gold, diamonds) = (Player.Gold, Player.Diamonds);

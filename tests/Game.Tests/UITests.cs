@@ -26,6 +26,7 @@ namespace Game.Tests
             SoundSlider.value = 0.3f;
             QualitySlider.value = 2;
             Assert.Equal((0.4f, 0.3f, 2), (MusicSource.volume, ClickSource.volume, QualitySettings.GetQualityLevel()));
+            Assert.Equal("Theme", MusicSource.PlayedClips.Single().name);
 
             LanguageButton.onClick.Invoke();
             Assert.Equal("Language", LanguageTitle.text);
@@ -166,6 +167,8 @@ namespace Game.Tests
             new[] { EventButton, EventHideButton, EventBackButton }[kind].onClick.Invoke();
             Assert.Same(EventScreen, PanelsUI.CurrentScreen);
             Assert.Equal((mainStays, mainStays), (MainScreen.gameObject.activeSelf, TopBar.gameObject.activeSelf));
+            EventCloseButton.onClick.Invoke();
+            Assert.True(MainScreen.Active && UI.CurrentScreen == MainScreen && TopBar.gameObject.activeSelf);
         }
 
         [Theory]
