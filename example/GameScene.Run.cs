@@ -165,9 +165,14 @@ namespace Example
 
         private static void BuildTurnAndPrizes()
         {
-            // A chunk that goes on ahead and turns left at its end; a rotator turns the runner onto the side chunk.
+            // A chunk that goes on ahead and turns left at its end, now and then after an ordinary chunk; a rotator turns
+            // the runner onto the side chunk.
             TurnChunk = MakeChunk("Turn", 30, TrackSpawnOptions.None);
             TurnChunk.FrontNextChunks.PossibleChunks.AddRange(new[] { CoinChunk, ObstacleChunk, ZombieChunk });
+            foreach (var chunk in new[] { CoinChunk, ObstacleChunk, ZombieChunk })
+            {
+                chunk.FrontNextChunks.PossibleChunks.Add(TurnChunk);
+            }
             var left = Go("LeftChunk", TurnChunk.gameObject, new Vector3(-3.75f, 0, 25));
             TurnChunk.Set("hasLeftChunk", true).Set("leftChunkPosition", left.transform).Set("leftChunkRadius", 5f)
                 .Set("leftNextChunks", new SpawnableChunks { PossibleChunks = new List<Chunk> { CoinChunk } });
@@ -175,7 +180,8 @@ namespace Example
             var rotator = UnityHost.Prefab("Rotator");
             var box = rotator.AddComponent<BoxCollider>();
             box.isTrigger = true;
-            box.size = new Vector3(7.5f, 2, 1);
+            // The generator places it on the turn's inner track: 12.5 m wide, it reaches the outer track too.
+            box.size = new Vector3(12.5f, 2, 1);
             RotatorPrefab = rotator.AddComponent<ChunkRotator>();
 
             var prize = UnityHost.Prefab("DailyPrize");

@@ -97,7 +97,8 @@ namespace Example
                 .Set("invicibilityDuration", 2f).Set("playerMaterials", new List<Material>()).Set("blinkPropertyName", "_Blink")
                 .Set("blinkingDuration", 0.1f).Set("blinkingTimeout", 0.1f)
                 .Set("enviormentLayer", (LayerMask)(1 << EnvironmentLayer)).Set("enviormentTriggerLayer", (LayerMask)(1 << EnvironmentTriggerLayer))
-                .Set("obstacleLayerMask", (LayerMask)(1 << ObstacleLayer)).Set("groundLayerMask", (LayerMask)(1 << LevelLayer));
+                .Set("obstacleLayerMask", (LayerMask)(1 << ObstacleLayer)).Set("groundLayerMask", (LayerMask)(1 << LevelLayer))
+                .Set("blockSideMoveOnEnviorment", true).Set("enviormentLayerMask", (LayerMask)(1 << EnvironmentLayer));
         }
 
         private static Skin MakeSkin(GameObject runner, Synovik.Meta.Equipment.EquipmentInfo info)

@@ -233,11 +233,12 @@ namespace Game.Tests
         public void J15_Turns()
         {
             StartRun();
-            GameScenes.WorldGenerator.Set("startingChunk", GameScenes.TurnChunk);
-            GameScenes.WorldGenerator.ResetChunks();
             var rotator = Spawned(chunk => chunk.GetComponentsInChildren<ChunkRotator>());
             var turn = rotator.ParentChunk;
+            Swipe(new Vector2(300, 0));
             RunTo(rotator);
+            var across = Vector3.Dot(GameScenes.Runner.transform.position - rotator.transform.position, rotator.transform.right);
+            Assert.True(Mathf.Abs(across) < rotator.GetComponent<BoxCollider>().size.x / 2);
             Touch(rotator);
             UnityHost.Run(0.2f);
             Swipe(new Vector2(300, 0));

@@ -25,9 +25,10 @@ namespace Game.Tests
         protected static StatisticsDataManager Stats => ManagerSingleton<StatisticsDataManager>.Instance;
         protected static GameStatistics RunStats => Manager.GameStatistics;
 
-        /// A chunk of that prefab that the world has spawned ahead of the runner, within the distance.
+        /// A chunk of that prefab that the world has spawned ahead of the runner on its way (not a turn's side chunk), within the distance.
         protected static Chunk Ahead(string prefab, float within = 100f, Func<Chunk, bool> ready = null) =>
             Manager.WorldGenerator.GeneratedChunks.LastOrDefault(c => c.name == prefab + "(Clone)" && (ready == null || ready(c)) &&
+                c.Rotation == Quaternion.identity &&
                 c.StartGlobalPosition.z > Runner.transform.position.z && c.StartGlobalPosition.z < Runner.transform.position.z + within);
 
         protected static void RunUntil(Func<bool> condition)
@@ -78,9 +79,9 @@ namespace Game.Tests
             Assert.True(chunks.Last().EndGlobalPosition.z > z + 20f);
             foreach (var chunk in chunks)
             {
-                Assert.Equal(15, chunk.ParentedCoins.Count);
+                Assert.Equal(chunk.name == "Turn(Clone)" ? 0 : 15, chunk.ParentedCoins.Count);
                 Assert.Equal(chunk.name == "Barriers(Clone)" ? 2 : 0, chunk.ParentedObstacles.Count);
-                Assert.Equal(chunk.name == "Barriers(Clone)" ? 1 : 0, chunk.ParentedTrackBlockers.Count);
+                Assert.Equal(chunk.name == "Barriers(Clone)" ? 2 : 0, chunk.ParentedTrackBlockers.Count);
                 Assert.Equal(chunk.name == "Zombies(Clone)" ? 1 : 0, chunk.ParentedEnemies.Count);
             }
 
@@ -116,18 +117,29 @@ namespace Game.Tests
             Swipe(new Vector2(0, -300));
             Assert.True(Runner.IsSliding);
 
-            // The obstacle chunk's track blocker closes the left track.
-            Touch(NextChunk("Barriers").ParentedTrackBlockers[0]);
+            // The obstacle chunk's track blocker closes the left track; the van beside the runner refuses a move into it;
+            // the blocker's partner frees the left track.
+            var chunk = NextChunk("Barriers");
+            Touch(chunk.ParentedTrackBlockers[0]);
             Swipe(new Vector2(-300, 0));
             Swipe(new Vector2(-300, 0));
             Assert.Equal(0, Runner.CurrentTrack);
+            var van = chunk.GetComponentInChildren<VolumetricObstacle>().transform;
+            RunUntil(() => Runner.transform.position.z > van.position.z);
+            Swipe(new Vector2(300, 0));
+            Assert.Equal(0, Runner.CurrentTrack);
+            var partner = chunk.ParentedTrackBlockers[1];
+            RunUntil(() => Runner.transform.position.z > partner.transform.position.z);
+            Touch(partner);
+            Swipe(new Vector2(-300, 0));
+            Assert.Equal(-1, Runner.CurrentTrack);
 
             // Only the inputs the tutorial allows pass.
             Runner.CharacterPlayerController.SetAvailableInputs(CharacterPlayerController.InputDirection.Right, null);
             Swipe(new Vector2(0, 300));
             Assert.False(Runner.IsJumping);
             Swipe(new Vector2(300, 0));
-            Assert.Equal(1, Runner.CurrentTrack);
+            Assert.Equal(0, Runner.CurrentTrack);
             Assert.Empty(Debug.LoggedErrors);
         }
 
