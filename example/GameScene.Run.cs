@@ -92,7 +92,7 @@ namespace Example
         private static BoosterEntry BoosterAt(float position, int track, BoosterEntry.BoosterType type) =>
             new BoosterEntry(position, track) { BoosterClass = type, SpawnLogic = BoosterEntry.BoosterSpawnLogic.ByRange };
 
-        /// The other melee weapons' content, which the loader's MetaEntityManager holds beside the shop's.
+        /// The other melee weapons' content, which the loader's MetaEntityManager and the shop hold with the rest.
         private static List<EquipmentInfo> BuildWeaponContent() => new List<EquipmentInfo>
         {
             (FryingPanInfo = MeleeItem(31, "Frying pan", "Сковорода")),

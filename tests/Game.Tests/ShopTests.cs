@@ -85,7 +85,8 @@ namespace Game.Tests
             Assert.Same(ShopScreen, UI.CurrentScreen);
             Assert.True(ShopItemsPage.activeSelf);
             var weapons = Listed<ShopContainer>(ShopItemsParent);
-            Assert.Equal(new[] { "Axe", "Gun" }, weapons.Select(c => ChildText(c, "Name")));
+            var names = new[] { "Axe", "Gun", "Frying pan", "Lollipop", "Pixel sword", "Scythe", "Shield", "Shovel", "Machete", "Katana", "Chainsaw" };
+            Assert.Equal(names, weapons.Select(c => ChildText(c, "Name")));
             Assert.False(ChildButton(weapons[0]).interactable);
             Click(ChildButton(weapons[0]));
             Assert.Equal(5, Player.Diamonds);
@@ -94,7 +95,7 @@ namespace Game.Tests
             Click(ChildButton(weapons[1]));
             Assert.Equal(700, Player.Gold);
             Assert.True(Gun.HasBeenBought);
-            Assert.Equal(new[] { "Axe" }, Listed<ShopContainer>(ShopItemsParent).Select(c => ChildText(c, "Name")));
+            Assert.Equal(names.Where(name => name != "Gun"), Listed<ShopContainer>(ShopItemsParent).Select(c => ChildText(c, "Name")));
 
             Click(ShopSkinsNav);
             var skins = Listed<ShopContainer>(ShopItemsParent);
