@@ -95,7 +95,8 @@ namespace Example
                 .Set("invicibilityDuration", 2f).Set("playerMaterials", new List<Material>()).Set("blinkPropertyName", "_Blink")
                 .Set("blinkingDuration", 0.1f).Set("blinkingTimeout", 0.1f)
                 .Set("enviormentLayer", (LayerMask)(1 << EnvironmentLayer)).Set("enviormentTriggerLayer", (LayerMask)(1 << EnvironmentTriggerLayer))
-                .Set("obstacleLayerMask", (LayerMask)(1 << ObstacleLayer)).Set("groundLayerMask", (LayerMask)(1 << LevelLayer));
+                .Set("obstacleLayerMask", (LayerMask)(1 << ObstacleLayer)).Set("groundLayerMask", (LayerMask)(1 << LevelLayer))
+                .Set("blockSideMoveOnEnviorment", true).Set("enviormentLayerMask", (LayerMask)(1 << EnvironmentLayer));
         }
 
         private static Skin MakeSkin(GameObject runner, Synovik.Meta.Equipment.EquipmentInfo info)
@@ -165,7 +166,7 @@ namespace Example
                 .Set("_next", NextButton).Set("_doubleUp", DoubleUpButton);
             var highScore = HighScoreScreen.gameObject.AddComponent<HighScoreIndicator>().Set("_amount", HighScoreText).Set("_idicator", indicator);
             indicator.Set("_hs", highScore);
-            DoubleUpButton.gameObject.AddComponent<UIRewardDoubleUpBtn>().Set("_button", DoubleUpButton)
+            DoubleUpButton.gameObject.AddComponent<UIRewardDoubleUpBtn>().Set("_adButton", DoubleUpButton)
                 .Set("_controller", indicator).Set("_blockedByAd", NextButton);
             var rewardCaller = PlayScreen.gameObject.AddComponent<UIPMRewardCaller>().Set("_indicator", indicator);
 
@@ -183,7 +184,7 @@ namespace Example
                 .Set("_total", Widget<Text>(DefeatScreen, "Total")).Set("_restart", RestartButton).Set("_adRestart", AdRestartButton)
                 .Set("_exit", DefeatExitButton).Set("_waitSlider", Widget<Slider>(DefeatScreen, "Wait")).Set("_time", 5f)
                 .Set("_steps", 10).Set("_main", MainScreen).Set("_rewardCaller", rewardCaller);
-            AdRestartButton.gameObject.AddComponent<UIRebornForAdButton>().Set("_button", AdRestartButton).Set("_controller", defeat);
+            AdRestartButton.gameObject.AddComponent<UIRebornForAdButton>().Set("_adButton", AdRestartButton).Set("_controller", defeat);
 
             Extensions(MainScreen, starter);
             Extensions(PlayScreen, stats, score, pause, rewardCaller);
