@@ -334,7 +334,7 @@ namespace Synovik.Core.World
 					{
 						Currency spawned = (Random.Range(0f, 1f) < diamondProbability ? diamondPrefab : coinPrefab).Spawn(GetCorrectedSpawnPosition(startPos +
 							(chunk.Rotation * Vector3.forward) * i * coinDistance
-							+ middlePosition)) as Currency;
+							+ chunk.Rotation * middlePosition)) as Currency;
 						chunk.ParentedCoins.Add(spawned);
 						spawned.ParentChunk = chunk;
 					}
