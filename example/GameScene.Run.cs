@@ -174,6 +174,8 @@ namespace Example
                 chunk.FrontNextChunks.PossibleChunks.Add(TurnChunk);
             }
             var left = Go("LeftChunk", TurnChunk.gameObject, new Vector3(-3.75f, 0, 25));
+            // The floor of the turn's inner corner, between the straight ground and the side chunk's.
+            Go("Corner", TurnChunk.gameObject, new Vector3(-7.5f, -0.5f, 17.5f), LevelLayer).AddComponent<BoxCollider>().size = new Vector3(7.5f, 1, 7.5f);
             TurnChunk.Set("hasLeftChunk", true).Set("leftChunkPosition", left.transform).Set("leftChunkRadius", 5f)
                 .Set("leftNextChunks", new SpawnableChunks { PossibleChunks = new List<Chunk> { CoinChunk } });
 
