@@ -82,6 +82,7 @@ namespace UILogic.Rewards
 		{
 			_goldReward = 0;
 			_diamondsReward = 0;
+			_scoreValue = 0;
 
 			if (GameManager.ShouldShowAd)
 			{
