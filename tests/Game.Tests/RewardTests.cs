@@ -191,20 +191,26 @@ namespace Game.Tests
         [Fact]
         public void J27_Events()
         {
-            StartGame();
+            // A run that scored, with a coin, ended through its reward screen.
+            StartRun();
+            Touch(GameScenes.CoinPrefab.Spawn(GameScenes.Runner.transform.position));
+            GameScenes.PauseButton.onClick.Invoke();
+            GameScenes.ExitButton.onClick.Invoke();
+            GameScenes.HighScoreNextButton.onClick.Invoke();
+            GameScenes.NextButton.onClick.Invoke();
             Open(GameScenes.EventsButton);
             var rows = new[] { Row<UIEventsContainer>(GameScenes.EventTasksList, 0), Row<UIEventsContainer>(GameScenes.EventTasksList, 1) };
             Assert.Equal("Event: collect coins", TextOf(rows[0], "Name"));
-            Assert.Equal("0/5", TextOf(rows[0], "ProgressText"));
+            Assert.Equal("1/5", TextOf(rows[0], "ProgressText"));
             Assert.Equal("0/2", GameScenes.EventProgressText.text);
 
-            Stats.CoinsCollected += 5;
+            Stats.CoinsCollected += 4;
             Stats.ZombiesKilled += 2;
             GameScenes.UI.Back();
             Open(GameScenes.EventsButton);
             Assert.Equal("5/5", TextOf(rows[0], "ProgressText"));
             foreach (var row in rows) Child(row, "Collect").GetComponent<Button>().onClick.Invoke();
-            Assert.Equal((20, 3), (Player.Gold, Player.Diamonds));
+            Assert.Equal((21, 3), (Player.Gold, Player.Diamonds));
             Assert.Equal("Completed", TextOf(rows[1], "Reward"));
             UnityHost.Run(0.6f);
             Assert.Equal("2/2", GameScenes.EventProgressText.text);
@@ -212,9 +218,10 @@ namespace Game.Tests
             GameScenes.EventRewardButton.onClick.Invoke();
             GameScenes.EventRewardButton.onClick.Invoke();
 
-            Assert.Equal(320, Player.Gold);
+            Assert.Equal(321, Player.Gold);
             Assert.Same(GameScenes.RewardScreen, GameScenes.RewardsUI.CurrentScreen);
             Assert.Equal("x 300", GameScenes.RewardGoldText.text);
+            Assert.False(GameScenes.RewardScoreText.gameObject.activeSelf);
             Assert.False(Tasks.CanGetRewardForCurrentEvent);
             Assert.Empty(Debug.LoggedErrors);
         }

@@ -108,7 +108,7 @@ namespace Game.Tests
         }
     }
 
-    /// The rules the boosters, the gun, the tutorial and the daily prizes rest on.
+    /// The rules the boosters, the gun, the tutorial, the turns and the daily prizes rest on.
     public class WeaponRulesRunTests : BoosterWeaponTest
     {
         [Theory]
@@ -159,6 +159,36 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.Same(GameScenes.MainScreen, GameScenes.UI.CurrentScreen);
             Assert.False(ManagerSingleton<PlayerDataManager>.Instance.TutorialPassed);
+        }
+
+        [Fact]
+        public void TurnsOnTheLeftTrackKeepTheRunnerOnTheFloor_TurnedChunksKeepTheirCoinsOnTheirTrack()
+        {
+            StartRun();
+            var runner = GameScenes.Runner.transform;
+            float height = runner.position.y;
+            Swipe(new Vector2(-300, 0));
+            for (int turn = 0; turn < 3; turn++)
+            {
+                var rotator = Spawned(chunk => chunk.GetComponentsInChildren<ChunkRotator>().Where(r =>
+                    Vector3.Dot(r.transform.position - runner.position, runner.forward) > 1f &&
+                    Mathf.Abs(Vector3.Dot(r.transform.position - runner.position, runner.right)) < 7.5f));
+                RunTo(rotator);
+                Touch(rotator);
+                UnityHost.Run(1.5f);
+                Assert.Equal(-1, GameScenes.Runner.CurrentTrack);
+                Assert.Equal(height, runner.position.y, 3);
+            }
+
+            // Coins lie on their chunk's track (Barriers: left, Zombies: right, Coins: middle), across the turned chunk.
+            var turned = GameManager.WorldGenerator.GeneratedChunks.Where(chunk => chunk.Rotation != Quaternion.identity).ToList();
+            Assert.Contains(turned, chunk => chunk.name is "Barriers(Clone)" or "Zombies(Clone)");
+            foreach (var chunk in turned)
+            {
+                float track = chunk.name == "Barriers(Clone)" ? -2.5f : chunk.name == "Zombies(Clone)" ? 2.5f : 0f;
+                Assert.All(chunk.ParentedCoins, coin => Assert.Equal(track,
+                    Vector3.Dot(coin.transform.position - chunk.StartGlobalPosition, chunk.RightDirectionNormalized), 3));
+            }
         }
 
         [Fact]
