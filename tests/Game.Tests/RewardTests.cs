@@ -198,6 +198,13 @@ namespace Game.Tests
             GameScenes.ExitButton.onClick.Invoke();
             GameScenes.HighScoreNextButton.onClick.Invoke();
             GameScenes.NextButton.onClick.Invoke();
+            Assert.Equal(0, GameScenes.RewardScreen.GetExtension<UILogic.Rewards.RewardIdicator>().ScoreValue);
+            // A run that scored, without a coin, whose reward screen closes by itself.
+            GameScenes.StartButton.onClick.Invoke();
+            UnityHost.Run(1f);
+            GameScenes.PauseButton.onClick.Invoke();
+            GameScenes.ExitButton.onClick.Invoke();
+            Assert.NotSame(GameScenes.RewardScreen, GameScenes.RewardsUI.CurrentScreen);
             Open(GameScenes.EventsButton);
             var rows = new[] { Row<UIEventsContainer>(GameScenes.EventTasksList, 0), Row<UIEventsContainer>(GameScenes.EventTasksList, 1) };
             Assert.Equal("Event: collect coins", TextOf(rows[0], "Name"));

@@ -74,6 +74,7 @@ namespace UILogic.Rewards
 			}
 			else
 			{
+				_scoreValue = 0;
 				Core.ResetStack();
 			}
 		}
