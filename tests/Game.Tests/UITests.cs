@@ -151,12 +151,14 @@ namespace Game.Tests
         [Theory]
         [InlineData(0, true)]
         [InlineData(1, false)]
-        [InlineData(2, true)]
+        [InlineData(2, false)]
         public void UISubCoreTransition_Kinds(int kind, bool mainStays)
         {
             StartGame();
             EventCloseButton.onClick.Invoke();
             Assert.Same(HubScreen, PanelsUI.CurrentScreen);
+            UI.ShowScreen(ShopScreen);
+            UI.ShowScreen(MainScreen);
             new[] { EventButton, EventHideButton, EventBackButton }[kind].onClick.Invoke();
             Assert.Same(EventScreen, PanelsUI.CurrentScreen);
             Assert.Equal((mainStays, mainStays), (MainScreen.gameObject.activeSelf, TopBar.gameObject.activeSelf));
@@ -209,6 +211,37 @@ namespace Game.Tests
             }
             Assert.Same(HiddenEvents.transform, WinterEvent.transform.parent);
             Assert.Equal(Vector3.zero, WinterEvent.transform.localScale);
+
+            // An offer with a controller of its own and no parent to hide in goes three levels up.
+            var root = Go("Root", UI.gameObject);
+            var offer = Go("Offer", Go("Panel", Go("Group", root)));
+            Go("Controller", offer.transform.parent.gameObject).AddComponent<UIWinterEvent>().Set("_winterEvent", offer).Init(MainScreen);
+            Assert.Same(root.transform, offer.transform.parent);
+        }
+
+        [Fact]
+        public void IpadFitter_CustomRectOnATabletShapedScreen()
+        {
+            StartGame();
+            UI.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(768, 1024);
+            var rect = Go("Fitted", MainScreen.gameObject).AddComponent<RectTransform>();
+            var entryType = typeof(UIC.IpadFitter).GetNestedType("ContentFitEntry", System.Reflection.BindingFlags.NonPublic);
+            var entries = System.Array.CreateInstance(entryType, 1);
+            entries.SetValue(System.Activator.CreateInstance(entryType).Set("_customRect", true).Set("_rectX", 10f).Set("_rectY", 20f)
+                .Set("_rectWidth", 300f).Set("_rectHeight", 400f), 0);
+            rect.gameObject.AddComponent<UIC.IpadFitter>().Set("_entrys", entries).Init(MainScreen);
+            Assert.Equal((new Vector3(10, 20, 0), new Vector2(300, 400)), (rect.localPosition, rect.sizeDelta));
+        }
+
+        [Fact]
+        public void UIPlaymodeBoosterPanel_ReusedContainersShowTheirNewBooster()
+        {
+            StartRun();
+            Shop.AvailableBoosters.Reverse();
+            PauseButton.onClick.Invoke();
+            ContinueButton.onClick.Invoke();
+            var avatars = BoosterPanel.GetComponentsInChildren<Synovik.UI.UILogic.UIBoosterCotainer>().Select(c => c.GetComponentInChildren<Image>().sprite);
+            Assert.Equal(Shop.AvailableBoosters.Select(b => b.Avatar), avatars);
         }
     }
 }

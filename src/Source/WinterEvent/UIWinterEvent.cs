@@ -36,7 +36,7 @@ namespace UILogic
                     }
                     else
                     {
-                        transform.SetParent(transform.parent.parent.parent);
+                        _winterEvent.transform.SetParent(_winterEvent.transform.parent.parent.parent);
                     }
                 }
                 else

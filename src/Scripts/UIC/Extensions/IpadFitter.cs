@@ -78,7 +78,8 @@ namespace UIC
                         extension.transform.localScale = new Vector2(extension.transform.localScale.x * _xMultiplier, extension.transform.localScale.y * _yMultiplier);
                         if (_customRect)
                         {
-                            extension.GetComponent<RectTransform>().rect.Set(_rectX, _rectY, _rectWidth, _rectHeight);
+                            extension.GetComponent<RectTransform>().localPosition = new Vector2(_rectX, _rectY);
+                            extension.GetComponent<RectTransform>().sizeDelta = new Vector2(_rectWidth, _rectHeight);
                         }
 
                         if (_layoutGroupChanged && _layoutGroup != null)

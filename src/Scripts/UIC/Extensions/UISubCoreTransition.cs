@@ -39,7 +39,7 @@ namespace UIC
                     break;
                 case TransitionType.Back:
                     _subCore.ShowScreen(_transition.Destination);
-                    Core.ShowScreen(-1);
+                    Core.Back();
                     break;
                 default:
                     _subCore.ShowScreen(_transition.Destination);

@@ -25,6 +25,7 @@ namespace Synovik.UI.UILogic
 
         public void SetData(Booster data) {
             _data = data;
+            if(_data.Avatar != null) _avatar.sprite = data.Avatar;
             UpdateUI();
         }
         public override void Show()
