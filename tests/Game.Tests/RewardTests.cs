@@ -85,6 +85,9 @@ namespace Game.Tests
             Assert.Equal("Try your luck!", GameScenes.WheelHeaderText.text);
             Assert.Equal("10", GameScenes.SpinPriceText.text);
 
+            // The ad button's own ad is the one ad for its spin; the click while it spins adds nothing.
+            GameScenes.AdSpinButton.GetComponent<LotteryAdverb>().ShowAd();
+            Assert.Equal(1, Advertisements.Instance.RewardedVideosShown);
             GameScenes.AdSpinButton.onClick.Invoke();
             UnityHost.Run(1f);
             Assert.Equal(0, Player.Gold);
@@ -173,6 +176,12 @@ namespace Game.Tests
             Assert.Equal("Achievement!", TextOf(notice, "Head"));
             Assert.Equal("Collector", TextOf(notice, "Message"));
             Assert.Equal("Show", notice.GetComponent<Animator>().LastPlayed);
+            // A second achievement waits its turn; after a pause it is shown.
+            Stats.ZombiesKilled = 10;
+            GameScenes.PauseButton.onClick.Invoke();
+            GameScenes.ContinueButton.onClick.Invoke();
+            Assert.True(notice.gameObject.activeSelf);
+            Assert.Equal("Zombie hunter", TextOf(notice, "Message"));
 
             GameScenes.UI.ResetStack();
             Open(GameScenes.AchievementsButton);

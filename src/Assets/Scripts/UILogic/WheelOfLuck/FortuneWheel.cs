@@ -102,8 +102,13 @@ namespace UILogic
             }
         }
 
-        private void AdRoll()
+        public void AdRoll()
         {
+            if (_lock)
+            {
+                return;
+            }
+
             _reward = _shop.Lottery.RollForAd();
             if (_shop.Lottery.CanRollForAd) {
                 _adSpinButtonData.ApplyData(_activeBtn, 1);
@@ -111,7 +116,7 @@ namespace UILogic
             else {
                 _adSpinButtonData.ApplyData(_inactiveBtn, _buttonsFade);
             }
-            StartCoroutine(WheelSpiner());
+            StartCoroutine(nameof(WheelSpiner));
         }
 
         public void SpindDiamonds()
@@ -122,7 +127,7 @@ namespace UILogic
             }
             _reward = _shop.Lottery.RollForDiamonds();
             _crystalsSpin.interactable = _shop.Lottery.CanRollForDiamonds;
-            StartCoroutine(WheelSpiner());
+            StartCoroutine(nameof(WheelSpiner));
         }
 
         private IEnumerator WheelSpiner()
@@ -170,7 +175,7 @@ namespace UILogic
 
         public override void Hide()
         {
-            StopCoroutine(WheelSpiner());
+            StopCoroutine(nameof(WheelSpiner));
             TryReceiveReward();
             CancelInvoke(nameof(AdTimer));
             _lock = false;

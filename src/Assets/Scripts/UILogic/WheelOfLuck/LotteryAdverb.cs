@@ -28,7 +28,7 @@ namespace UILogic
             }
             if (isShowned)
             {
-                _wheel.Spin();
+                _wheel.AdRoll();
                 ManagerSingleton<StatisticsDataManager>.Instance.AdsWatched++;
             }
 

@@ -27,20 +27,20 @@ namespace Synovik.UI.UILogic
             _head.text = head;
             if(_icon != null) _icon.sprite = icon;
             _anim.Play("Show");
-            StopCoroutine(HideHelper());
-            StartCoroutine(HideHelper());
+            StopCoroutine(nameof(HideHelper));
+            StartCoroutine(nameof(HideHelper));
         }
         public void Show(string message) {
             gameObject.SetActive(true);
             _message.text = message;
             _anim.Play("Show");
-            StopCoroutine(HideHelper());
-            StartCoroutine(HideHelper());
+            StopCoroutine(nameof(HideHelper));
+            StartCoroutine(nameof(HideHelper));
         }
         public override void Hide() {
             _anim.Play("Hide");
-            StopCoroutine(FreeHelper());
-            StartCoroutine(FreeHelper());
+            StopCoroutine(nameof(FreeHelper));
+            StartCoroutine(nameof(FreeHelper));
         }
 
         public void SetFree() {
@@ -48,10 +48,10 @@ namespace Synovik.UI.UILogic
             _controller.FreeContainer();
         }
         public void ForceHide() {
-            StopCoroutine(HideHelper());
-            StopCoroutine(FreeHelper());
-            SetFree();
+            StopCoroutine(nameof(HideHelper));
+            StopCoroutine(nameof(FreeHelper));
             gameObject.SetActive(false);
+            SetFree();
         }
         IEnumerator HideHelper() {
             yield return new WaitForSecondsRealtime(_duration);
