@@ -17,6 +17,8 @@ namespace UILogic
             ManagerSingleton<PlayerDataManager>.Instance.CurrencyChanged += UpdateUI;
         }
 
+        private void OnDestroy() => ManagerSingleton<PlayerDataManager>.Instance.CurrencyChanged -= UpdateUI;
+
         public override void UpdateUI()
         {
             if (Coins != null)

@@ -123,7 +123,7 @@ namespace UIC
         {
             for (int i = 0; i < _extensions.Length; i++)
             {
-                if (_extensions[i].GetType() == typeof(TScreenExtension))
+                if (_extensions[i] != null && _extensions[i].GetType() == typeof(TScreenExtension))
                 {
                     return (TScreenExtension)_extensions[i];
                 }

@@ -15,9 +15,12 @@ namespace UILogic
         private void Awake()
         {
             _source.volume = ManagerSingleton<SettingsManager>.Instance.MusicVolume;
-            ManagerSingleton<SettingsManager>.Instance.VolumeSettingsChanged += () =>
-                _source.volume = ManagerSingleton<SettingsManager>.Instance.MusicVolume;
+            ManagerSingleton<SettingsManager>.Instance.VolumeSettingsChanged += UpdateVolume;
         }
+
+        private void UpdateVolume() => _source.volume = ManagerSingleton<SettingsManager>.Instance.MusicVolume;
+
+        private void OnDestroy() => ManagerSingleton<SettingsManager>.Instance.VolumeSettingsChanged -= UpdateVolume;
 
         private IEnumerator AudioPicker()
         {

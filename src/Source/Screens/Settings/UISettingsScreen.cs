@@ -30,5 +30,7 @@ namespace UILogic
         }
 
         private void OpenPolicy() => Application.OpenURL(_policyURL);
+
+        private void OnDestroy() => ManagerSingleton<SettingsManager>.Instance.LanguageChanged -= UpdateUI;
     }
 }

@@ -44,8 +44,12 @@ namespace Synovik.UI
 		private void Start()
 		{
 			_source.volume = ManagerSingleton<SettingsManager>.Instance.SoundVolume; 
-			ManagerSingleton<SettingsManager>.Instance.VolumeSettingsChanged += () => _source.volume = ManagerSingleton<SettingsManager>.Instance.SoundVolume;
+			ManagerSingleton<SettingsManager>.Instance.VolumeSettingsChanged += UpdateVolume;
 		}
+
+		private void UpdateVolume() => _source.volume = ManagerSingleton<SettingsManager>.Instance.SoundVolume;
+
+		private void OnDestroy() => ManagerSingleton<SettingsManager>.Instance.VolumeSettingsChanged -= UpdateVolume;
 
 		public void Play(AudioClip clip) {
 			_source.PlayOneShot(clip);

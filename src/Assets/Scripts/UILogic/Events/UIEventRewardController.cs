@@ -52,7 +52,7 @@ namespace UILogic.Events
         {
             if (TasksDataManager.Instance.CanGetRewardForCurrentEvent)
             {
-                _reward.Recieve();
+                _reward?.Recieve();
                 TasksDataManager.Instance.SetCurrentEventAsCompleted();
                 if (_reward != null)
                 {

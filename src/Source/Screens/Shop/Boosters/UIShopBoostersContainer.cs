@@ -58,5 +58,10 @@ namespace UILogic
         {
             if (gameObject.activeSelf) _buy.interactable = _data.CanBuy;
         }
+
+        private void OnDestroy()
+        {
+            ManagerSingleton<PlayerDataManager>.Instance.CurrencyChanged -= UpdateBuyBtn;
+        }
     }
 }

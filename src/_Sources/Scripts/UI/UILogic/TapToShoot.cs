@@ -50,7 +50,7 @@ namespace Synovik.UI.UILogic
 
         public override void Hide()
         {
-            CancelInvoke("HideAnim");
+            CancelInvoke("HideMessage");
             CancelInvoke("HideAnim");
             _message.gameObject.SetActive(false);
             base.Hide();

@@ -40,7 +40,7 @@ namespace Synovik.UI.UILogic
 			
 			_duration = duration;
 			_start = Time.time;
-			StartCoroutine(SliderDecreaser(duration));
+			StartCoroutine("SliderDecreaser", duration);
 			_anim.Play("Show");
 		}
 
