@@ -140,5 +140,17 @@ namespace Game.Tests
             Assert.All(Coins(chunk), coin => Assert.Equal(2.5f, coin.transform.position.x, 3));
             Assert.Empty(Debug.LoggedErrors);
         }
+
+        [Fact]
+        public void Coins_WithTheNoObstaclesOption_TakeAnyTrackWhenObstaclesCoverAllThree()
+        {
+            StartGame();
+            Player.TutorialPassed = true;
+            CoinChunk.Set("spawnOptions", TrackSpawnOptions.RandomWithNoObstacles);
+            CoinChunk.obstacleArray = new[] { -1, 0, 1 }.Select(track => new ObstacleEntry(BarrierPrefab, 0.5f, track, 0, 1)).ToArray();
+            StartButton.onClick.Invoke();
+            Assert.NotEmpty(Coins(NextChunk("Coins")));
+            Assert.Empty(Debug.LoggedErrors);
+        }
     }
 }

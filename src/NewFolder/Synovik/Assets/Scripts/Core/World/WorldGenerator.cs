@@ -571,6 +571,8 @@ namespace Synovik.Core.World
 				case TrackSpawnOptions.RandomWithNoObstacles:
 					possibleTracks.RemoveAll(i => lastSpawnedChunk.obstacleArray.Select(entry => (int) entry.track).ToList()
 						.Contains(i));
+					if (possibleTracks.Count == 0)
+						possibleTracks = new List<int>() { -1, 0, 1 };
 					goto case TrackSpawnOptions.Random;
 				case TrackSpawnOptions.Left:
 					possibleTracks = new List<int>() { -1 };
@@ -612,7 +614,7 @@ namespace Synovik.Core.World
 			GameManager.PlayerCharacter.SetTrackBlockers(false, false,
 				false, false,false);
 			Vector3 currentPlayerRotation = GameManager.PlayerCharacter.transform.rotation.eulerAngles;
-			currentPlayerRotation.SetY(expectedPlayerRotation);
+			GameManager.PlayerCharacter.transform.rotation = Quaternion.Euler(currentPlayerRotation.SetY(expectedPlayerRotation));
 			GameManager.PlayerCharacter.MovementOverriden = false;
 		}
 
