@@ -179,9 +179,17 @@ namespace Game.Tests
             var material = Runner.CurrentSkin.SkinMaterials[0];
             var blink = Enumerable.Range(0, 12).Select(_ => { UnityHost.Run(0.05f); return material.GetFloat("_Blink"); }).ToList();
             Assert.True(blink.Contains(1f) && blink.Contains(0f) && Runner.IsInvincible);
+            var van = chunk.GetComponentInChildren<VolumetricObstaclePart>();
+            Touch(van);
             UnityHost.Run(1.6f);
             Assert.False(Runner.IsInvincible);
             Assert.Equal(0f, material.GetFloat("_Blink"));
+
+            // Left after the invincibility ended, the van's volume gives the environment's collisions back.
+            van.SendMessage("OnTriggerExit", Runner.GetComponent<Collider>());
+            var ignored = (System.Collections.Generic.HashSet<(int, int)>)typeof(Physics)
+                .GetField("ignoredLayerPairs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain((EnvironmentLayer, PlayerLayer), ignored);
 
             Touch(Part(Prop(chunk, "Pit")));
             Assert.Equal(0, Runner.NumberOfLives);

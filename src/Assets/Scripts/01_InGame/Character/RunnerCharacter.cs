@@ -447,6 +447,12 @@ namespace Synovik.Core.Character
             IsRunning = false;
             if (swipeCoroutine != null) { StopCoroutine(swipeCoroutine); }
 
+            if (isPerfomingAfterSwipeHit)
+            {
+                CameraController.ResetHeight();
+                isPerfomingAfterSwipeHit = false;
+            }
+
             StoppedRunning?.Invoke();
         }
 
@@ -500,7 +506,7 @@ namespace Synovik.Core.Character
 
             if (IsSliding)
             {
-                StopCoroutine(SlidingAction());
+                StopCoroutine(slidingCoroutine);
                 OnSlidingStop();
             }
 
@@ -525,7 +531,7 @@ namespace Synovik.Core.Character
             {
                 slidingStartTime = Time.time;
                 Slided?.Invoke();
-                StartCoroutine(SlidingAction());
+                slidingCoroutine = StartCoroutine(SlidingAction());
             }
             else { slidingStartTime = Time.time; }
         }
@@ -876,7 +882,7 @@ namespace Synovik.Core.Character
             if (isEntered) { EnteredObstacles.Add(obstacle); }
             else { EnteredObstacles.Remove(obstacle); }
 
-            SetObstacleCollisionMask(!isEntered);
+            SetObstacleCollisionMask(false);
         }
 
         public enum DamageType
@@ -926,6 +932,7 @@ namespace Synovik.Core.Character
         private Weapon currentRangeWeapon;
         private List<Coroutine> activeBoostersCoroutines;
         private Coroutine swipeCoroutine;
+        private Coroutine slidingCoroutine;
         private float slidingStartTime;
         private float startJumpHeight;
         private bool jumpDebuged;
