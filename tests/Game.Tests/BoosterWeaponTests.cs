@@ -97,6 +97,8 @@ namespace Game.Tests
             Assert.Equal(1, Stats.BoostersActivated);
             Assert.False(use.interactable);
             Assert.Equal(2, GameManager.GameStatistics.CoinIncomeRate);
+            Touch(GameScenes.CoinPrefab.Spawn(GameScenes.Runner.transform.position));
+            Assert.Equal((2, 2), (GameManager.GameStatistics.CoinsPicked, Player.Gold));
             Assert.True(GameScenes.CoinsBonusMark.activeSelf);
             var timer = GameScenes.BonusTimer;
             Assert.Same(GameScenes.DoubleCoins.Avatar, GameScenes.BonusIcon.sprite);

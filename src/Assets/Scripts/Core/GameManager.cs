@@ -375,7 +375,7 @@ namespace Synovik.Core
         public void CoinCollected()
         {
             coinsPicked += coinIncomeRate;
-            ManagerSingleton<PlayerDataManager>.Instance.Gold++;
+            ManagerSingleton<PlayerDataManager>.Instance.Gold += coinIncomeRate;
             RatingCollected((int)(GameManager.RatingCoefficients.CoinPrice * coinCoef * coinIncomeRate));
             ManagerSingleton<StatisticsDataManager>.Instance.CoinsCollected++;
             CoinCollectedEvent?.Invoke();
