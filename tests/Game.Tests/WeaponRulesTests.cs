@@ -159,6 +159,12 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.Same(GameScenes.MainScreen, GameScenes.UI.CurrentScreen);
             Assert.False(ManagerSingleton<PlayerDataManager>.Instance.TutorialPassed);
+
+            // In the next run, a move made before the element is reached does not complete its step.
+            GameScenes.StartButton.onClick.Invoke();
+            UnityHost.Run(1f);
+            Swipe(new Vector2(-300, 0));
+            Assert.True(element.gameObject.activeSelf);
         }
 
         [Fact]

@@ -72,6 +72,10 @@ namespace Synovik.Core.Props {
                 return;
             }
             Time.timeScale = 1f;
+            GameManager.PlayerCharacter.MovedLeft -= OnTaskComplete;
+            GameManager.PlayerCharacter.MovedRight -= OnTaskComplete;
+            GameManager.PlayerCharacter.Jumped -= OnTaskComplete;
+            GameManager.PlayerCharacter.Slided -= OnTaskComplete;
             TutorialManager.TutorialFailed();
         }
 
