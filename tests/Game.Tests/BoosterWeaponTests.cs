@@ -144,6 +144,16 @@ namespace Game.Tests
             Assert.Equal(1f, fill.fillAmount);
             UnityHost.Run(5f);
             Assert.Equal(1, GameManager.GameStatistics.RatingIncomeRate);
+
+            // The scene reloads with the axe charged: a tap in the new run finds no axe of the old scene.
+            KillZombies(3);
+            UnityEngine.Object.Destroy(GameScenes.GameManager.transform.parent.gameObject);
+            UnityHost.Frame();
+            Synovik.SceneController.LoadMenu();
+            UnityHost.Run(1f);
+            PressStart();
+            Tap();
+            Assert.Equal(1, GameManager.GameStatistics.RatingIncomeRate);
             Assert.Empty(Debug.LoggedErrors);
         }
 
@@ -166,6 +176,16 @@ namespace Game.Tests
             var zombie = ZombieAhead(10f);
             Tap();
             Assert.False(zombie.gameObject.activeSelf);
+            Assert.Equal(1, Stats.NormalZombiesKilled);
+
+            // The scene reloads with the gun in hand: the new run has no gun, and a tap shoots nothing.
+            UnityEngine.Object.Destroy(GameScenes.GameManager.transform.parent.gameObject);
+            UnityHost.Frame();
+            Synovik.SceneController.LoadMenu();
+            UnityHost.Run(1f);
+            PressStart();
+            ZombieAhead(40f);
+            Tap();
             Assert.Equal(1, Stats.NormalZombiesKilled);
             Assert.Empty(Debug.LoggedErrors);
         }

@@ -85,6 +85,12 @@ namespace Synovik.Core.Character.Weapons
             TouchDetector.TouchDetected -= OnTouch;
         }
 
+        private void OnDestroy()
+        {
+            GameManager.GameStopPressed -= ResetVisual;
+            TouchDetector.TouchDetected -= OnTouch;
+        }
+
         private void OnTouch(Vector2 touchPosition)
         {
             Activate();

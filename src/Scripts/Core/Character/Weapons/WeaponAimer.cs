@@ -38,6 +38,11 @@ namespace Synovik.Core.Character.Weapons
             TouchDetector.TouchDetected += OnInputRecieved;
         }
 
+        private void OnDestroy()
+        {
+            TouchDetector.TouchDetected -= OnInputRecieved;
+        }
+
 
         #endregion
 
