@@ -211,7 +211,8 @@ namespace Synovik.Core.World
         /// <returns></returns>
         public Enemy ClosestEnemy(Transform origin)
         {
-            return ParentedEnemies?.FirstOrDefault(enemy => origin.IsLookingAt(enemy.transform, 90));
+            return ParentedEnemies?.Where(enemy => origin.IsLookingAt(enemy.transform, 90))
+                .OrderBy(enemy => Vector3.Distance(origin.position, enemy.transform.position)).FirstOrDefault();
         }
         public Vector3 PointOnChunkLine(Vector3 position)
         {

@@ -28,6 +28,10 @@ namespace Synovik.Core.Props {
             coinAudioSource = GetComponent<AudioSource>();
         }
 
+        private void OnDisable() {
+            if (shineObject != null) shineObject.SetActive(false);
+        }
+
         private void Update() {
             transform.rotation = Quaternion.Euler(0, RotateAngle, 0);
         }
