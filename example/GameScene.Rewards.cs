@@ -28,7 +28,7 @@ namespace Example
         public static Button FreeRewardsButton, WheelButton, TasksButton, AchievementsButton, EventsButton;
         public static UIFreeRewardBox[] FreeRewardBoxes;
         public static TextMeshProUGUI FreeRewardTimerText, WheelHeaderText, SpinPriceText;
-        public static Button AdSpinButton, DiamondSpinButton, EventRewardButton;
+        public static Button AdSpinButton, AdverbSpinButton, DiamondSpinButton, EventRewardButton;
         public static RectTransform Wheel;
         public static GameObject[] WheelHighlighters;
         public static Transform TasksList, AchievementsList, EventTasksList, NotificationsParent;
@@ -81,6 +81,7 @@ namespace Example
                 .Set("_translations", Text("Next rewards in", "Новые награды через")).Set("_rewardReceived", new RewardRewardEvent());
 
             AdSpinButton = Widget<Button>(WheelScreen, "Spin");
+            AdverbSpinButton = Widget<Button>(WheelScreen, "AdverbSpin");
             DiamondSpinButton = Widget<Button>(WheelScreen, "DiamondSpin");
             SpinPriceText = Widget<TextMeshProUGUI>(DiamondSpinButton, "Price");
             WheelHeaderText = Widget<TextMeshProUGUI>(WheelScreen, "Header");
@@ -102,7 +103,7 @@ namespace Example
                 .Set("_adSpinButtonData", FadeData(AdSpinButton)).Set("_crystalsSpinButtonData", FadeData(DiamondSpinButton))
                 .Set("_activeBtn", new Sprite()).Set("_inactiveBtn", new Sprite()).Set("_buttonsFade", 0.5f)
                 .Set("_tryUrLuck", Text("Try your luck!", "Испытай удачу!"));
-            AdSpinButton.gameObject.AddComponent<LotteryAdverb>().Set("_wheel", wheel).Set("_adButton", AdSpinButton);
+            AdverbSpinButton.gameObject.AddComponent<LotteryAdverb>().Set("_wheel", wheel).Set("_adButton", AdverbSpinButton);
 
             TasksList = Go("List", TasksScreen.gameObject).transform;
             var tasks = TasksScreen.gameObject.AddComponent<UITasksController>().Set("_container", RewardTaskRow<UITaskContainer>("TaskRow"))

@@ -85,10 +85,10 @@ namespace Game.Tests
             Assert.Equal("Try your luck!", GameScenes.WheelHeaderText.text);
             Assert.Equal("10", GameScenes.SpinPriceText.text);
 
-            // The ad button's own ad is the one ad for its spin; the click while it spins adds nothing.
-            GameScenes.AdSpinButton.GetComponent<LotteryAdverb>().ShowAd();
-            Assert.Equal(1, Advertisements.Instance.RewardedVideosShown);
+            // The ad button's own ad is the one ad for its spin; the wheel's Spin while it spins adds nothing.
+            GameScenes.AdverbSpinButton.onClick.Invoke();
             GameScenes.AdSpinButton.onClick.Invoke();
+            Assert.Equal(1, Advertisements.Instance.RewardedVideosShown);
             UnityHost.Run(1f);
             Assert.Equal(0, Player.Gold);
             UnityHost.Run(1.5f);
