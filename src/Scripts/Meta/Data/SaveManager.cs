@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Synovik.Meta.Data;
@@ -68,7 +70,7 @@ namespace Synovik.Meta.SaveSystem
 
                 try
                 {
-                    var stream = File.OpenWrite(BinarySavePath);
+                    using var stream = File.OpenWrite(BinarySavePath);
                     var formatter = new BinaryFormatter();
                     formatter.Serialize(stream, this);
                     Log.Write("Save finished at " + BinarySavePath + " with size " + stream.Length);
@@ -92,7 +94,7 @@ namespace Synovik.Meta.SaveSystem
                     if (!File.Exists(BinarySavePath)) stream = new MemoryStream();
                     else stream = File.OpenRead(BinarySavePath);
 
-                    var formatter = new BinaryFormatter();
+                    var formatter = new BinaryFormatter { Binder = new SaveBinder() };
                     SaveManager newManager;
                     using (stream) newManager = stream.Length > 0 ? formatter.Deserialize(stream) as SaveManager : null;
 
@@ -105,6 +107,33 @@ namespace Synovik.Meta.SaveSystem
                     Log.Write("Load failed at " + BinarySavePath);
                     Log.Write(e);
                 }
+            }
+        }
+
+        //Lets only the game's own types and the framework collections and primitives they hold out of the save file
+        private class SaveBinder : SerializationBinder
+        {
+            private static readonly Assembly gameAssembly = typeof(SaveManager).Assembly;
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType(typeName + ", " + assemblyName, ResolveAssembly, null, false);
+                if (type == null || !IsAllowed(type))
+                    throw new SerializationException("Type not allowed in save: " + typeName + ", " + assemblyName);
+                return type;
+            }
+
+            private static Assembly ResolveAssembly(AssemblyName name) =>
+                name.Name == gameAssembly.GetName().Name ? gameAssembly : name.Name == "mscorlib" ? typeof(object).Assembly : null;
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowed(type.GetElementType());
+                if (type.IsGenericType && !type.GetGenericArguments().All(IsAllowed))
+                    return false;
+                return type.Assembly == gameAssembly || type.IsPrimitive || type == typeof(string) ||
+                       type.Namespace == "System.Collections.Generic";
             }
         }
 
