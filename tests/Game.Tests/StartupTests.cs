@@ -43,6 +43,7 @@ namespace Game.Tests
             GameScenes.HunterSkin.Equipment.Equip();
             GameScenes.Magnet.Buy();
             ManagerSingleton<StatisticsDataManager>.Instance.CoinsCollected += 12;
+            (Stats.BoostersFound, Stats.BoostersActivated, Stats.AdsWatched, Stats.DiamondsEarned) = (1, 2, 3, 4);
             ManagerSingleton<SettingsManager>.Instance.MusicVolume = 0.25f;
             ManagerSingleton<SettingsManager>.Instance.CurrentLanguage = LanguageEnum.Russian;
             UnityHost.Quit();
@@ -58,6 +59,7 @@ namespace Game.Tests
             var coinsTask = ManagerSingleton<TasksDataManager>.Instance.AvailableAchievements
                 .First(a => a.AchievementData.TaskClass == Synovik.Meta.Tasks.TaskInfo.TaskType.CoinsCollected);
             Assert.Equal(12, coinsTask.TaskProgress);
+            Assert.Equal((1, 2, 3, 4), (Stats.BoostersFound, Stats.BoostersActivated, Stats.AdsWatched, Stats.DiamondsEarned));
             Assert.Equal(0.25f, ManagerSingleton<SettingsManager>.Instance.MusicVolume);
             Assert.Equal(LanguageEnum.Russian, LanguageManager.CurrentLanguage);
             Assert.Equal("Охотник", GameScenes.HunterSkin.Name);

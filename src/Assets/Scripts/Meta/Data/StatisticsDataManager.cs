@@ -359,6 +359,10 @@ namespace Synovik.Meta.Data
             DiamondsCollected = info.GetInt32("DiamondsCollected", 0);
             RatingCollected = info.GetInt32("RatingCollected", 0);
             TotalRunCount = info.GetInt32("TotalRunCount", 0);
+            BoostersFound = info.GetInt32("BoostersFound", 0);
+            BoostersActivated = info.GetInt32("BoostersActivated", 0);
+            AdsWatched = info.GetInt32("AdsWatched", 0);
+            DiamondsEarned = info.GetInt32("DiamondsEarned", 0);
         }
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -385,6 +389,10 @@ namespace Synovik.Meta.Data
             info.AddValue("DiamondsCollected", DiamondsCollected);
             info.AddValue("RatingCollected", RatingCollected);
             info.AddValue("TotalRunCount", TotalRunCount);
+            info.AddValue("BoostersFound", BoostersFound);
+            info.AddValue("BoostersActivated", BoostersActivated);
+            info.AddValue("AdsWatched", AdsWatched);
+            info.AddValue("DiamondsEarned", DiamondsEarned);
         }
     }
 }
