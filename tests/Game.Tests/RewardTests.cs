@@ -129,6 +129,16 @@ namespace Game.Tests
             Assert.NotNull(GameScenes.GoldChest.Reroll());
             Assert.Equal(gold - 33 - 66, Player.Gold);
             Assert.Equal(133, GameScenes.GoldChest.PotentialReward.RerollCost);
+
+            // No item of the rolled rarity: an item of the type; no skins and only a range weapon: no skin, the gun.
+            GameScenes.SkinChest.PotentialReward.Set("items", new System.Collections.Generic.List<ValueProbabilityPair>
+                { new ValueProbabilityPair().Set("value", 2).Set("probability", 1f) });
+            Assert.Equal(GameScenes.HunterSkin.EquipmentClass, GameScenes.SkinChest.PotentialReward.GenerateReward().Equipment.EquipmentClass);
+            var equipment = Synovik.Meta.MetaEntityManager.Instance.EquipmentData;
+            foreach (var id in equipment.Where(pair => pair.Value != GameScenes.Gun).Select(pair => pair.Key).ToList()) equipment.Remove(id);
+            var rolls = Enumerable.Range(0, 50).Select(_ => GameScenes.GoldChest.PotentialReward.GenerateReward()).ToList();
+            Assert.DoesNotContain(rolls, r => r.RewardClass == Reward.RewardType.Skin);
+            Assert.Contains(rolls, r => r.Equipment == GameScenes.Gun);
         }
 
         [Fact]
@@ -326,7 +336,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChestNeedsItsPriceAndMoreThanTheRerollCost()
+        public void ChestNeedsItsPriceAndTheRerollCost()
         {
             StartGame();
             Player.Gold = 99;
@@ -335,8 +345,8 @@ namespace Game.Tests
             Assert.NotNull(GameScenes.GoldChest.Buy());
 
             Assert.Equal(33, Player.Gold);
-            Assert.Null(GameScenes.GoldChest.Reroll());
-            Assert.Equal(33, Player.Gold);
+            Assert.NotNull(GameScenes.GoldChest.Reroll());
+            Assert.Equal(0, Player.Gold);
         }
 
         [Fact]

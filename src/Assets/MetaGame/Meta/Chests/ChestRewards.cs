@@ -37,11 +37,11 @@ namespace Synovik.Meta.Chests
                 {
                     if (parentChest.CostCurrency == Chest.CostType.Diamonds)
                     {
-                        return ManagerSingleton<PlayerDataManager>.Instance.Diamonds > RerollCost;
+                        return ManagerSingleton<PlayerDataManager>.Instance.Diamonds >= RerollCost;
                     }
                     else
                     {
-                        return ManagerSingleton<PlayerDataManager>.Instance.Gold > RerollCost;
+                        return ManagerSingleton<PlayerDataManager>.Instance.Gold >= RerollCost;
                     }
                 }
 
@@ -161,14 +161,14 @@ namespace Synovik.Meta.Chests
                 return Reward.RewardType.Diamonds;
             }
 
-            currentProbability += skinProbability;
+            currentProbability += hasAvailableSkins ? skinProbability : 0;
             
             if (currentProbability > calculatedProbability)
             {
                 return Reward.RewardType.Skin;
             }
 
-            currentProbability += weaponProbability;
+            currentProbability += hasAvailableWeapons ? weaponProbability : 0;
              
             if (currentProbability > calculatedProbability)
             {
@@ -211,9 +211,12 @@ namespace Synovik.Meta.Chests
                 currentProbability += items[i].Probability;
             }
 
-            var availableItems = MetaEntityManager.Instance.EquipmentData
-                .Where(pair => pair.Value.Rarity == expectedRarity && pair.Value.EquipmentClass == equipmentType)
-                .Select(pair => pair.Key).ToArray();
+            var itemsOfType = MetaEntityManager.Instance.EquipmentData
+                .Where(pair => pair.Value.EquipmentClass == equipmentType || rewardType == Reward.RewardType.Weapon &&
+                               pair.Value.EquipmentClass == EquipmentInfo.EquipmentType.RangeWeapon).ToArray();
+            var availableItems = itemsOfType.Where(pair => pair.Value.Rarity == expectedRarity).Select(pair => pair.Key).ToArray();
+            if (availableItems.Length == 0)
+                availableItems = itemsOfType.Select(pair => pair.Key).ToArray();
 
             int itemIndex = Random.Range(0, availableItems.Length);
             return MetaEntityManager.Instance.EquipmentData[availableItems[itemIndex]];
