@@ -169,6 +169,20 @@ namespace Game.Tests
             var unused = GameScenes.DayTasks.Single(info => !info.IsEventTask && tasks.All(t => t.DayTaskData != info));
             Tasks.ChangeDayTaskAtPosition(2);
             Assert.Same(unused, Tasks.AvailableDayTasks[2].DayTaskData);
+
+            // Levels of a day task count each from the previous one's target: 5, then 10 more, then 20 more.
+            var levels = new[] { 5, 10, 20 }.Select(t => new Synovik.Meta.Tasks.TaskLevelData().Set("target", t).Set("prize", 1)).ToArray();
+            var three = ScriptableObject.CreateInstance<Synovik.Meta.Tasks.DayTasks.DayTaskInfo>()
+                .Set("taskType", Synovik.Meta.Tasks.TaskInfo.TaskType.CoinsCollected).Set("perLevelData", levels).GetInstance();
+            Stats.CoinsCollected += 15;
+            three.ReceiveReward();
+            three.ReceiveReward();
+            Assert.Equal((2, 0), (three.CurrentLevel, three.TaskProgress));
+
+            // Five tasks of three classes: the next day's list has three tasks.
+            foreach (var info in GameScenes.DayTasks.Skip(3).Take(2)) info.Set("taskType", Synovik.Meta.Tasks.TaskInfo.TaskType.CoinsCollected);
+            Pass((Timespan)typeof(TasksDataManager).GetField("dayTasksTimespan", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Tasks), 86400);
+            Assert.Equal(3, Tasks.AvailableDayTasks.Count);
         }
 
         [Fact]
@@ -370,14 +384,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FirstDayTaskCannotBeChanged()
+        public void FirstDayTaskCanBeChanged()
         {
             StartGame();
             var task = Tasks.AvailableDayTasks[0];
 
             Tasks.ChangeDayTaskAtPosition(0);
 
-            Assert.Same(task, Tasks.AvailableDayTasks[0]);
+            Assert.NotSame(task, Tasks.AvailableDayTasks[0]);
         }
 
         [Fact]

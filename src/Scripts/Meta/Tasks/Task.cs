@@ -68,7 +68,7 @@ namespace Synovik.Meta.Tasks
                         throw new ArgumentOutOfRangeException();
                 }
 
-                progressDiff = Target;
+                progressDiff += Target;
                 rewardTaken[CurrentLevel] = true;
                 CurrentLevel++;
 

@@ -73,11 +73,11 @@ namespace Synovik.Meta.Data
         /// <summary>
         /// Count of the current event tasks which had been ended but not attached with the rewards
         /// </summary>
-        public int EventTasksCompleted => eventTasks.Count(task => !task.IsHasReward && task.CurrentLevel == task.MaxLevel);
+        public int EventTasksCompleted => EventTasks.Count(task => !task.IsHasReward && task.CurrentLevel == task.MaxLevel);
         /// <summary>
         /// Total count of the current events tasks
         /// </summary>
-        public int EventTasskTotal => eventTasks.Count;
+        public int EventTasskTotal => EventTasks.Count;
         /// <summary>
         /// Can currently working event give rewards
         /// </summary>
@@ -89,9 +89,9 @@ namespace Synovik.Meta.Data
         {
             UpdateDayTasksTime();
             ///
-            /// if there are not enough tasks in the info manager, we take as many as there are
+            /// if there are not enough task classes in the info manager, we take as many as there are
             ///
-            int size = Mathf.Min(MetaEntityManager.Instance.DayTasksData.Values.Count(info=>!info.IsEventTask && info.IsActive), DayTasksCount);
+            int size = Mathf.Min(MetaEntityManager.Instance.DayTasksData.Values.Where(info=>!info.IsEventTask && info.IsActive).Select(info => info.TaskClass).Distinct().Count(), DayTasksCount);
             
             dayTasks = new List<DayTask>();
             /// 
@@ -143,7 +143,7 @@ namespace Synovik.Meta.Data
         /// </summary>
         public bool CanDayTaskBeChanged(int position)
         {
-            if (position <= 0 || position >= DayTasksCount)
+            if (position < 0 || position >= dayTasks.Count)
                 return false;
             return true;
         }
