@@ -146,12 +146,14 @@ namespace Game.Tests
             Player.Diamonds = 25;
             var inventory = skins ? SkinsInventory : WeaponsInventory;
             Click(skins ? SkinsButton : WeaponsButton);
+            (skins ? HunterSkin : Axe).PreviewObject.transform.GetChild(0).rotation = Quaternion.Euler(0, 30, 0);
 
             Click(ChildButton(Listed<UILogic.Inventory.UIInventoryContainer>(inventory.Items)[index], "Select"));
             Assert.Equal(item, inventory.Header.text);
             Assert.Equal(index, inventory.Scroll.CurrentPage);
             var previews = Previews.GetComponentsInChildren<EquipmentPreview>();
             Assert.Equal(item + "Preview(Clone)", Assert.Single(previews).name);
+            Assert.Equal(30f, previews[0].transform.GetChild(0).rotation.eulerAngles.y, 0.01f);
             Assert.True(inventory.Buy.activeSelf);
 
             Click(inventory.Action);
@@ -164,6 +166,13 @@ namespace Game.Tests
             Assert.Equal(skins ? 100 : 600, Player.Gold);
             Assert.Equal(skins ? 25 : 5, Player.Diamonds);
             Assert.Empty(Debug.LoggedErrors);
+
+            // Unloading the scene destroys the preview manager; its swipe subscription goes with it.
+            UnityEngine.Object.Destroy(Previews.gameObject);
+            UnityHost.Frame();
+            var swipe = (Delegate)typeof(Synovik.Core.Camera.TouchDetector)
+                .GetField("SwipeDetected", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(swipe.GetInvocationList(), d => d.Target is PreviewManager manager && manager == null);
         }
 
         [Fact]

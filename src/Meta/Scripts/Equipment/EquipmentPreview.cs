@@ -20,7 +20,7 @@ namespace Synovik.Meta.Equipment
 
         public Vector3 Offset => transform.forward * cameraDistance + transform.up * cameraHeight + transform.right * cameraSide;
 
-        private void Start()
+        private void Awake()
         {
             defaultRotation = rotationalObject != null ? rotationalObject.rotation.eulerAngles.y : 0;
         }

@@ -33,6 +33,11 @@ namespace Synovik.Meta.Equipment
             TouchDetector.SwipeDetected += OnInputRecieved;
         }
 
+        private void OnDestroy()
+        {
+            TouchDetector.SwipeDetected -= OnInputRecieved;
+        }
+
         private void Update()
         {
             if(activewPreviews.Count > 0)
