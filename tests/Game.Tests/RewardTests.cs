@@ -132,6 +132,16 @@ namespace Game.Tests
             Assert.NotNull(GameScenes.GoldChest.Reroll());
             Assert.Equal(gold - 33 - 66, Player.Gold);
             Assert.Equal(133, GameScenes.GoldChest.PotentialReward.RerollCost);
+
+            // No item of the rolled rarity: an item of the type; no skins and only a range weapon: no skin, the gun.
+            GameScenes.SkinChest.PotentialReward.Set("items", new System.Collections.Generic.List<ValueProbabilityPair>
+                { new ValueProbabilityPair().Set("value", 2).Set("probability", 1f) });
+            Assert.Equal(GameScenes.HunterSkin.EquipmentClass, GameScenes.SkinChest.PotentialReward.GenerateReward().Equipment.EquipmentClass);
+            var equipment = Synovik.Meta.MetaEntityManager.Instance.EquipmentData;
+            foreach (var id in equipment.Where(pair => pair.Value != GameScenes.Gun).Select(pair => pair.Key).ToList()) equipment.Remove(id);
+            var rolls = Enumerable.Range(0, 50).Select(_ => GameScenes.GoldChest.PotentialReward.GenerateReward()).ToList();
+            Assert.DoesNotContain(rolls, r => r.RewardClass == Reward.RewardType.Skin);
+            Assert.Contains(rolls, r => r.Equipment == GameScenes.Gun);
         }
 
         [Fact]
@@ -162,6 +172,20 @@ namespace Game.Tests
             var unused = GameScenes.DayTasks.Single(info => !info.IsEventTask && tasks.All(t => t.DayTaskData != info));
             Tasks.ChangeDayTaskAtPosition(2);
             Assert.Same(unused, Tasks.AvailableDayTasks[2].DayTaskData);
+
+            // Levels of a day task count each from the previous one's target: 5, then 10 more, then 20 more.
+            var levels = new[] { 5, 10, 20 }.Select(t => new Synovik.Meta.Tasks.TaskLevelData().Set("target", t).Set("prize", 1)).ToArray();
+            var three = ScriptableObject.CreateInstance<Synovik.Meta.Tasks.DayTasks.DayTaskInfo>()
+                .Set("taskType", Synovik.Meta.Tasks.TaskInfo.TaskType.CoinsCollected).Set("perLevelData", levels).GetInstance();
+            Stats.CoinsCollected += 15;
+            three.ReceiveReward();
+            three.ReceiveReward();
+            Assert.Equal((2, 0), (three.CurrentLevel, three.TaskProgress));
+
+            // Five tasks of three classes: the next day's list has three tasks.
+            foreach (var info in GameScenes.DayTasks.Skip(3).Take(2)) info.Set("taskType", Synovik.Meta.Tasks.TaskInfo.TaskType.CoinsCollected);
+            Pass((Timespan)typeof(TasksDataManager).GetField("dayTasksTimespan", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Tasks), 86400);
+            Assert.Equal(3, Tasks.AvailableDayTasks.Count);
         }
 
         [Fact]
@@ -335,7 +359,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChestNeedsItsPriceAndMoreThanTheRerollCost()
+        public void ChestNeedsItsPriceAndTheRerollCost()
         {
             StartGame();
             Player.Gold = 99;
@@ -344,8 +368,8 @@ namespace Game.Tests
             Assert.NotNull(GameScenes.GoldChest.Buy());
 
             Assert.Equal(33, Player.Gold);
-            Assert.Null(GameScenes.GoldChest.Reroll());
-            Assert.Equal(33, Player.Gold);
+            Assert.NotNull(GameScenes.GoldChest.Reroll());
+            Assert.Equal(0, Player.Gold);
         }
 
         [Fact]
@@ -369,14 +393,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FirstDayTaskCannotBeChanged()
+        public void FirstDayTaskCanBeChanged()
         {
             StartGame();
             var task = Tasks.AvailableDayTasks[0];
 
             Tasks.ChangeDayTaskAtPosition(0);
 
-            Assert.Same(task, Tasks.AvailableDayTasks[0]);
+            Assert.NotSame(task, Tasks.AvailableDayTasks[0]);
         }
 
         [Fact]
