@@ -1,29 +1,14 @@
+using System;
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace PG.LanguageSystem
 {
-    public class LanguageManager : MonoBehaviour
+    [Serializable]
+    public class LanguageData
     {
-        private static LanguageManager intance;
-        public static UnityEvent OnLanguageChange = new UnityEvent();
+        [SerializeField] private string english;
+        [SerializeField] private string russian;
 
-        private static LanguageEnum currentLanguage;
-        public static LanguageEnum CurrentLanguage {
-            get => currentLanguage;
-            set {
-                currentLanguage = value;
-                OnLanguageChange?.Invoke();
-            }
-        }
-
-        void Awake() {
-            if (intance == null) {
-                intance = this;
-            }
-            else {
-                Destroy(this);
-            }
-        }
+        public string CurrentText => LanguageManager.CurrentLanguage == LanguageEnum.Russian ? russian : english;
     }
 }
