@@ -81,10 +81,10 @@ namespace Game.Tests
             GameScenes.BoosterPanel.GetComponentsInChildren<UIBoosterCotainer>()[GameScenes.Shop.AvailableBoosters.IndexOf(booster)];
     }
 
-    public class BoosterWeaponJobTests : BoosterWeaponTest
+    public class BoosterWeaponTests : BoosterWeaponTest
     {
         [Fact]
-        public void J11_Boosters()
+        public void Boosters()
         {
             StartGame();
             Player.BoosterData.AddBooster(GameScenes.DoubleCoins);
@@ -122,7 +122,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_MeleeWeapons()
+        public void MeleeWeapons()
         {
             StartGame();
             EquipWeapon(GameScenes.Axe);
@@ -158,7 +158,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_RangeWeapon()
+        public void RangeWeapon()
         {
             StartGame();
             Player.BoosterData.AddBooster(GameScenes.Ammo);
@@ -191,7 +191,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_Tutorial()
+        public void Tutorial()
         {
             StartGame();
             GameScenes.StartButton.onClick.Invoke();
@@ -235,7 +235,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_Turns()
+        public void Turns()
         {
             StartRun();
             var rotator = Spawned(chunk => chunk.GetComponentsInChildren<ChunkRotator>());
@@ -261,7 +261,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J16_DailyPrizes()
+        public void DailyPrizes()
         {
             StartRun();
             var prize = Spawned(chunk => chunk.ParentedDailyPrizes);

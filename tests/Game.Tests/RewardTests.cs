@@ -46,7 +46,7 @@ namespace Game.Tests
             Child(row, child).GetComponent<TextMeshProUGUI>()?.text ?? Child(row, child).GetComponent<Text>().text;
 
         [Fact]
-        public void J22_FreeRewards()
+        public void FreeRewards()
         {
             StartGame();
             Open(GameScenes.FreeRewardsButton);
@@ -77,7 +77,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J23_FortuneWheel()
+        public void FortuneWheel()
         {
             StartGame();
             Player.Diamonds = 25;
@@ -113,7 +113,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J24_Chests()
+        public void Chests()
         {
             StartGame();
             Player.Gold = 1000;
@@ -145,7 +145,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J25_DayTasks()
+        public void DayTasks()
         {
             StartGame();
             Open(GameScenes.TasksButton);
@@ -189,7 +189,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J26_Achievements()
+        public void Achievements()
         {
             StartRun();
             Stats.CoinsCollected = 99;
@@ -222,7 +222,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J27_Events()
+        public void Events()
         {
             // A run that scored, with a coin, ended through its reward screen.
             StartRun();

@@ -51,7 +51,7 @@ namespace Game.Tests
     public class RunTests : RunTestBase
     {
         [Fact]
-        public void J3_StartARun()
+        public void StartARun()
         {
             StartGame();
             Player.TutorialPassed = true;
@@ -89,7 +89,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_SteerBySwipes()
+        public void SteerBySwipes()
         {
             StartRun();
             Swipe(new Vector2(-300, 0));
@@ -135,7 +135,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J5_CollectCoinsAndDiamonds()
+        public void CollectCoinsAndDiamonds()
         {
             StartRun();
             var chunk = NextChunk("Coins");
@@ -163,7 +163,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J6_HitObstacles()
+        public void HitObstacles()
         {
             StartRun();
             var chunk = NextChunk("Barriers");
@@ -197,7 +197,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J7_MeetZombies()
+        public void MeetZombies()
         {
             StartRun();
             var chunk = NextChunk("Zombies");
@@ -230,7 +230,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J8_DieAndContinue()
+        public void DieAndContinue()
         {
             StartRun();
             Player.Diamonds = 12;
@@ -260,7 +260,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J9_EndRunWithRewards()
+        public void EndRunWithRewards()
         {
             StartRun();
             foreach (var coin in Coins(NextChunk("Coins")).Take(3)) Touch(coin);
@@ -289,7 +289,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_PauseContinueAndExit()
+        public void PauseContinueAndExit()
         {
             StartRun();
             PauseButton.onClick.Invoke();

@@ -63,10 +63,10 @@ namespace Game.Tests
         }
     }
 
-    public class ShopJobTests : ShopTest
+    public class ShopTests : ShopTest
     {
         [Fact]
-        public void J17_Shop()
+        public void BuyInTheShop()
         {
             StartGame();
             Player.Gold = 1000;
@@ -104,7 +104,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J18_BoostersShop()
+        public void BoostersShop()
         {
             StartGame();
             Player.Gold = 250;
@@ -120,7 +120,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J19_DiamondsForGold()
+        public void DiamondsForGold()
         {
             StartGame();
             Player.Diamonds = 30;
@@ -139,7 +139,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(true, 1, "Hunter")]
         [InlineData(false, 1, "Axe")]
-        public void J20_Inventory(bool skins, int index, string item)
+        public void InventoryBuysAndEquips(bool skins, int index, string item)
         {
             StartGame();
             Player.Gold = 600;
@@ -176,7 +176,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J21_DailyRewards()
+        public void DailyRewards()
         {
             StartGame();
             PickDailyPrizes(3);

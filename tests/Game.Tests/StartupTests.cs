@@ -13,7 +13,7 @@ namespace Game.Tests
     public class StartupTests : GameTest
     {
         [Fact]
-        public void J1_StartTheGame()
+        public void StartTheGame()
         {
             GameScenes.Register();
             GameScenes.BuildLoader();
@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_SaveAndLoadProgress()
+        public void SaveAndLoadProgress()
         {
             StartGame();
             var player = ManagerSingleton<PlayerDataManager>.Instance;

@@ -12,7 +12,7 @@ namespace Game.Tests
     public class UISettingsTests : GameTest
     {
         [Fact]
-        public void J28_Settings()
+        public void Settings()
         {
             StartGame();
             SettingsButton.onClick.Invoke();
@@ -52,7 +52,7 @@ namespace Game.Tests
     public class UIScreensTests : GameTest
     {
         [Fact]
-        public void J29_Screens()
+        public void ScreensShowAndHide()
         {
             StartGame();
             Assert.Same(MainScreen, UI.CurrentScreen);
@@ -87,7 +87,7 @@ namespace Game.Tests
     public class UIPanelsTests : GameTest
     {
         [Fact]
-        public void J30_Panels()
+        public void Panels()
         {
             StartRun();
             foreach (var pickup in new Component[] { CoinPrefab, DiamondPrefab, HealthPickup })

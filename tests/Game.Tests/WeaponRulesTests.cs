@@ -109,7 +109,7 @@ namespace Game.Tests
     }
 
     /// The rules the boosters, the gun, the tutorial, the turns and the daily prizes rest on.
-    public class WeaponRulesRunTests : BoosterWeaponTest
+    public class BoosterWeaponRulesTests : BoosterWeaponTest
     {
         [Theory]
         [InlineData(nameof(GameScenes.MagnetPickUp), "True 1 1 3 False False", "False 1 1 3 False False")]
