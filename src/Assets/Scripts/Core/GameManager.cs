@@ -43,7 +43,7 @@ namespace Synovik.Core
         public static RunnerCharacter PlayerCharacter => instance?.runnerCharacter;
         public static GameStatistics GameStatistics => instance?.gameStatistics;
         public static RatingCoefficients RatingCoefficients => instance?.ratingCoefficients;
-        public static int RunsCount => instance.currentRestartCount;
+        public static int RestartCount => instance.currentRestartCount;
         public static int RestartCost => instance.currentRestartMultiplier * instance.restartGameBaseCost;
         public static bool CanRestart => !ManagerSingleton<PlayerDataManager>.IsInstantiated ||
                                          ManagerSingleton<PlayerDataManager>.Instance.Diamonds >= RestartCost;
@@ -426,7 +426,7 @@ namespace Synovik.Core
             float diamondsRestartCoef = 0f;
             if (ManagerSingleton<PlayerDataManager>.IsInstantiated)
             {
-                diamondsRestartCoef = GameManager.RestartCost > 0 ? (float)ManagerSingleton<PlayerDataManager>.Instance.Diamonds / (float)GameManager.RestartCost : 0f;
+                diamondsRestartCoef = GameManager.RestartCost > 0 ? (float)ManagerSingleton<PlayerDataManager>.Instance.Diamonds / GameManager.RestartCost : 0f;
             }
 
             string eventName = "game_finished_by_choice";
@@ -438,7 +438,7 @@ namespace Synovik.Core
                 {"Coins",coinsPicked},
                 {"ZombiesKilled",zombiesKilled},
                 {"BoostersPicked",0},
-                {"RestartsNumber",GameManager.RunsCount},
+                {"RestartsNumber",GameManager.RestartCount},
                 {"DiamondsCoef",diamondsRestartCoef}
             });
         }
@@ -448,7 +448,7 @@ namespace Synovik.Core
             float diamondsRestartCoef = 0f;
             if (ManagerSingleton<PlayerDataManager>.IsInstantiated && GameManager.RestartCost > 1)
             {
-                diamondsRestartCoef = (float)ManagerSingleton<PlayerDataManager>.Instance.Diamonds / (float)GameManager.RestartCost;
+                diamondsRestartCoef = (float)ManagerSingleton<PlayerDataManager>.Instance.Diamonds / GameManager.RestartCost;
             }
 
             string eventName = "game_finished_by_app_exit";
@@ -460,7 +460,7 @@ namespace Synovik.Core
                 {"Coins",coinsPicked},
                 {"ZombiesKilled",zombiesKilled},
                 {"BoostersPicked",0},
-                {"RestartsNumber",GameManager.RunsCount},
+                {"RestartsNumber",GameManager.RestartCount},
                 {"DiamondsCoef",diamondsRestartCoef},
                 {"NumberOfLives",GameManager.PlayerCharacter.NumberOfLives},
                 {"RunPerAppRun",runsPerAppRun}

@@ -162,7 +162,7 @@ namespace Synovik.Core.Character
 
         public bool MovementOverriden { get; set; }
 
-        public bool IsGrounded => Physics.Raycast(transform.position, Vector3.down, groundDistance, (int) groundLayerMask);
+        public bool IsGrounded => Physics.Raycast(transform.position, Vector3.down, groundDistance, groundLayerMask);
         public RangeWeapon CurrentRangeWeapon => currentRangeWeapon as RangeWeapon;
         public Weapon CurrentMeleeWeapon => currentMeleeWeapon;
 
@@ -288,10 +288,10 @@ namespace Synovik.Core.Character
 
         public void EquipSkinWithDelay()
         {
-            Invoke(nameof(EquipSkin2), 0.1f);
+            Invoke(nameof(EquipSkinDelayed), 0.1f);
         }
 
-        private void EquipSkin2()
+        private void EquipSkinDelayed()
         {
             EquipSkin(false);
         }
@@ -470,11 +470,11 @@ namespace Synovik.Core.Character
                 var ray = transform.right * direction + transform.forward * (CurrentSpeed / horizontalSpeed);
                 ray *= GameManager.CurrentTrackWidth;
                 var envFine = !Physics.Raycast(transform.position + Vector3.up, ray.normalized, ray.magnitude,
-                    (int) enviormentLayerMask);
+                    enviormentLayerMask);
                 Debug.DrawRay(transform.position + Vector3.up, ray, envFine ? Color.green : Color.red, 1f);
 
                 var obsFine = !Physics.Raycast(transform.position + Vector3.up / 2, transform.right * direction,
-                    GameManager.CurrentTrackWidth, (int) obstacleLayerMask);
+                    GameManager.CurrentTrackWidth, obstacleLayerMask);
                 Debug.DrawRay(transform.position + Vector3.up / 2, transform.right * direction * GameManager.CurrentTrackWidth,
                     obsFine ? Color.green : Color.red, 1f);
                 roadBlockersFine = envFine && obsFine;
@@ -582,24 +582,24 @@ namespace Synovik.Core.Character
                 if (isInvicible || EnteredObstacles.Count > 0) { return; }
             }
 
-            int enviormentLayerMask = Mathf.RoundToInt(Mathf.Log(enviormentLayer.value, 2));
-            int enviormentTriggerLayerMask = Mathf.RoundToInt(Mathf.Log(enviormentTriggerLayer.value, 2));
+            int enviormentLayerIndex = Mathf.RoundToInt(Mathf.Log(enviormentLayer.value, 2));
+            int enviormentTriggerLayerIndex = Mathf.RoundToInt(Mathf.Log(enviormentTriggerLayer.value, 2));
 
             if (setInvincible)
             {
-                Physics.IgnoreLayerCollision(gameObject.layer, enviormentLayerMask, true);
-                Physics.IgnoreLayerCollision(gameObject.layer, enviormentTriggerLayerMask, false);
+                Physics.IgnoreLayerCollision(gameObject.layer, enviormentLayerIndex, true);
+                Physics.IgnoreLayerCollision(gameObject.layer, enviormentTriggerLayerIndex, false);
             }
             else
             {
-                Physics.IgnoreLayerCollision(gameObject.layer, enviormentLayerMask, false);
-                Physics.IgnoreLayerCollision(gameObject.layer, enviormentTriggerLayerMask, true);
+                Physics.IgnoreLayerCollision(gameObject.layer, enviormentLayerIndex, false);
+                Physics.IgnoreLayerCollision(gameObject.layer, enviormentTriggerLayerIndex, true);
             }
         }
 
         private void UpdateCurrentChunk()
         {
-            if (Physics.Raycast(transform.position, Vector3.down, out RaycastHit hit, 30f, (int) groundLayerMask))
+            if (Physics.Raycast(transform.position, Vector3.down, out RaycastHit hit, 30f, groundLayerMask))
             {
                 Chunk chunk = hit.transform.GetComponentInParent<Chunk>();
                 if (chunk != null) { CurrentChunk = chunk; }
