@@ -49,9 +49,9 @@ namespace Synovik.Meta.Equipment
             if (objectToView == null)
                 return;
 
-            var temp = objectToView.Spawn(PreviewPosition + objectToView.Offset, Quaternion.identity, instance.transform);
+            var preview = objectToView.Spawn(PreviewPosition + objectToView.Offset, Quaternion.identity, instance.transform);
 
-            instance.activewPreviews.Add(temp as EquipmentPreview);
+            instance.activewPreviews.Add(preview as EquipmentPreview);
 
             canDrag = true;
         }

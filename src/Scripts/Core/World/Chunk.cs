@@ -470,14 +470,14 @@ namespace Synovik.Core.World
 
         public bool Intersects(SpawnableChunks otherChunks)
         {
-            foreach (string otherChunk in PossibleChunkNames)
+            foreach (string chunkName in PossibleChunkNames)
             {
-                if (otherChunks.PossibleChunkNames.Contains(otherChunk))
+                if (otherChunks.PossibleChunkNames.Contains(chunkName))
                     return true;
             }
-            foreach (Chunk otherChunk in PossibleChunks)
+            foreach (Chunk chunk in PossibleChunks)
             {
-                if (otherChunks.PossibleChunks.Contains(otherChunk))
+                if (otherChunks.PossibleChunks.Contains(chunk))
                     return true;
             }
 

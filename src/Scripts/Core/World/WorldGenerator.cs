@@ -123,25 +123,25 @@ namespace Synovik.Core.World
 				//Spawned chunks
 				for (int i = 0; i < chunksToSpawn.Count; i++)
 				{
-					var kek = chunksToSpawn[i];
-					if(Vector3.Distance(kek.Position, GameManager.PlayerCharacter.transform.position) < maxGenerationDistance)
-						GenerateChunk(kek);
+					var spawnEntry = chunksToSpawn[i];
+					if(Vector3.Distance(spawnEntry.Position, GameManager.PlayerCharacter.transform.position) < maxGenerationDistance)
+						GenerateChunk(spawnEntry);
 				}
 				for (int i = 0; i < chunksToSpawn.Count; i++)
 				{
-					var kek = chunksToSpawn[i];
-					if (Vector3.Distance(kek.Position, GameManager.PlayerCharacter.transform.position) > maxRemovalDistance * 2)
+					var spawnEntry = chunksToSpawn[i];
+					if (Vector3.Distance(spawnEntry.Position, GameManager.PlayerCharacter.transform.position) > maxRemovalDistance * 2)
 					{
-						chunksToSpawn.Remove(kek);
+						chunksToSpawn.Remove(spawnEntry);
 					}
 				}
 				//Despawned chunks
 				for (int i = 0; i < chunksToDespawn.Count; i++)
 				{
-					var kek = chunksToDespawn[i];
-					if (Vector3.Distance(kek.StartGlobalPosition, GameManager.PlayerCharacter.transform.position) > maxRemovalDistance
-						&& Vector3.Distance(kek.EndGlobalPosition, GameManager.PlayerCharacter.transform.position) > maxRemovalDistance)
-						RemoveChunk(kek);
+					var despawnEntry = chunksToDespawn[i];
+					if (Vector3.Distance(despawnEntry.StartGlobalPosition, GameManager.PlayerCharacter.transform.position) > maxRemovalDistance
+						&& Vector3.Distance(despawnEntry.EndGlobalPosition, GameManager.PlayerCharacter.transform.position) > maxRemovalDistance)
+						RemoveChunk(despawnEntry);
 				}
 			}
 			
@@ -380,10 +380,10 @@ namespace Synovik.Core.World
 				if(GameManager.DifficultyCoefficent >= enemyEntry.minDifficultyToSpawn
 					&& GameManager.DifficultyCoefficent <= enemyEntry.maxDifficultyToSpawn)
 				{
-					Vector3 obstacleSpawnPosition =
+					Vector3 enemySpawnPosition =
 						chunk.GetGlobalSpawnPosition(enemyEntry.LocalSpawnPosition(chunkLength, CurrentTrackWidth), true);
 					Enemy spawnedEnemy =
-						(useHashesOverPrefabs ? enemyDictionary[enemyEntry.enemyName] : enemyEntry.enemy).Spawn(obstacleSpawnPosition, chunk.Rotation) as Enemy;
+						(useHashesOverPrefabs ? enemyDictionary[enemyEntry.enemyName] : enemyEntry.enemy).Spawn(enemySpawnPosition, chunk.Rotation) as Enemy;
 					spawnedEnemy.Initialize(enemyEntry.track);
 					spawnedEnemy.ParentChunk = chunk;
 					chunk.ParentedEnemies.Add(spawnedEnemy);
@@ -398,15 +398,15 @@ namespace Synovik.Core.World
 
 			foreach (var trackBlockerEntry in chunk.trackBlockerArray)
 			{
-				TrackBlocker spawnedEnemy = trackBlockerPrefab.Spawn(
+				TrackBlocker spawnedTrackBlocker = trackBlockerPrefab.Spawn(
 					GetCorrectedSpawnPosition(startPos + (trackBlockerEntry.relativePosition * chunkLength
 					* (chunk.Rotation * Vector3.forward))), chunk.Rotation) as TrackBlocker;
-				spawnedEnemy.blockLeft = trackBlockerEntry.blockLeft;
-				spawnedEnemy.blockMid = trackBlockerEntry.blockMid;
-				spawnedEnemy.blockRight = trackBlockerEntry.blockRight;
-				spawnedEnemy.blockJump = trackBlockerEntry.blockJump;
-				spawnedEnemy.blockSlide = trackBlockerEntry.blockSlide;
-				chunk.ParentedTrackBlockers.Add(spawnedEnemy);
+				spawnedTrackBlocker.blockLeft = trackBlockerEntry.blockLeft;
+				spawnedTrackBlocker.blockMid = trackBlockerEntry.blockMid;
+				spawnedTrackBlocker.blockRight = trackBlockerEntry.blockRight;
+				spawnedTrackBlocker.blockJump = trackBlockerEntry.blockJump;
+				spawnedTrackBlocker.blockSlide = trackBlockerEntry.blockSlide;
+				chunk.ParentedTrackBlockers.Add(spawnedTrackBlocker);
 			}
 			
 			foreach (var boosterEntry in chunk.boostersArray

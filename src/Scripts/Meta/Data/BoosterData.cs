@@ -44,7 +44,7 @@ namespace Synovik.Meta.Data
 
         public int BoosterCount(int boosterID)
         {
-            if (boosters.TryGetValue(boosterID, out var booster)) return booster.Count;
+            if (boosters.TryGetValue(boosterID, out var entry)) return entry.Count;
             return 0;
         }
 

@@ -283,13 +283,13 @@ namespace Synovik.Meta.Chests
         
         public RewardType RewardClass => _rewardClass;
 
-        public PotentialReward PotentialReward1 { get; }
+        public PotentialReward PotentialReward { get; }
 
         public Booster Booster => _booster;
 
         public Reward(PotentialReward potentialReward, int gold,int diamonds, EquipmentInfo equipment,RewardType rewardType)
         {
-            PotentialReward1 = potentialReward;
+            PotentialReward = potentialReward;
             _gold = gold;
             _diamonds = diamonds;
             _equipment = equipment;

@@ -172,9 +172,9 @@ namespace Synovik.Meta.Data
         /// </summary>
         public void UpdateAchievementList()
         {
-            var allTasks = AvailableAchievements.Where(achievement => achievement != null).Select(achievement => achievement.AchievementData.InfoID).ToList();
+            var existingIDs = AvailableAchievements.Where(achievement => achievement != null).Select(achievement => achievement.AchievementData.InfoID).ToList();
             foreach (var info in MetaEntityManager.Instance.AchievementData)
-                if (!allTasks.Contains(info.Key))
+                if (!existingIDs.Contains(info.Key))
                     AvailableAchievements.Add(info.Value.GetInstance());
         }
 		public float RemainingDayTasksTime => dayTasksTimespan.RemainTime;

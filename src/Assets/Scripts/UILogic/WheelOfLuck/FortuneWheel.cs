@@ -137,7 +137,7 @@ namespace UILogic
                 yield break;
             }
             _highlighters[_prevRewardId].SetActive(false);
-            float _item = _reward.Id * 36 + 360;
+            float _targetAngle = _reward.Id * 36 + 360;
             _prevRewardId = _reward.Id;
             _lock = true;
             float _time = 0f,
@@ -154,7 +154,7 @@ namespace UILogic
             _time = 0f;
             v0 = _accelerationTime * _acceleration;
             float _deceleration = -v0 / _decelerationTime;
-            x0 = (_item - Xt(_decelerationTime, 0, v0, _deceleration) % 360) % 360;
+            x0 = (_targetAngle - Xt(_decelerationTime, 0, v0, _deceleration) % 360) % 360;
             while (_time <= _decelerationTime)
             {
                 _wheel.transform.rotation = Quaternion.Euler(0, 0, Xt(_time, x0, v0, _deceleration) % 360);

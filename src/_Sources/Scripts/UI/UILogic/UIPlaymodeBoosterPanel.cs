@@ -64,11 +64,11 @@ namespace Synovik.UI.UILogic
 					_containers[i].Show();
 				}
 				else {
-					var n = Instantiate(_container, _containersParent);
-                    n.Init(booster);
-					n.transform.SetAsLastSibling();
-					_containers.Add(n);
-                    n.Show();
+					var newCont = Instantiate(_container, _containersParent);
+                    newCont.Init(booster);
+					newCont.transform.SetAsLastSibling();
+					_containers.Add(newCont);
+                    newCont.Show();
 				}
 				i++;
 			}

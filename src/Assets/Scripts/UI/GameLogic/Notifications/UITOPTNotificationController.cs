@@ -26,10 +26,10 @@ namespace UILogic.Notifications
 			{
 				DebugMsg("CANT FIND SHOP");
 			}
-			_shop.DailyRewards.DailyPrizeRecieved += OnShow;
+			_shop.DailyRewards.DailyPrizeRecieved += OnDailyPrizeReceived;
 		}
 
-		private void OnShow()
+		private void OnDailyPrizeReceived()
 		{
 			_container.Show();
 		}

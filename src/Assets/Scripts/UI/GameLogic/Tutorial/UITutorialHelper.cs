@@ -20,7 +20,7 @@ namespace UILogic.Tutorial
 			base.Init(screen);
 			TutorialElement.TutorialElementEntered += Play;
 			TutorialElement.TutorialElementFinished += UnPlay;
-			GameManager.GameStopPressed += DlyaDaunov;
+			GameManager.GameStopPressed += OnGameStopPressed;
 			TutorialElement.TutorialEnded += TutorialEnded;
 		}
 
@@ -67,7 +67,7 @@ namespace UILogic.Tutorial
 			_direction.gameObject.SetActive(false);
 		}
 
-		private void DlyaDaunov()
+		private void OnGameStopPressed()
 		{
 			UnPlay();
 
